@@ -1,0 +1,10 @@
+namespace Interfaces
+{
+    /// <summary>
+    /// Objects that highlight when they are selected.
+    /// </summary>
+    public interface ISelectable
+    {
+        void Shine();
+    }
+}

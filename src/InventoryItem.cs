@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Not a MonoBehaviour, so it cannot be attached to a GameObject.
+/// </summary>
+public class InventoryItem
+{
+    public int id;
+    public string type;
+}

@@ -1,0 +1,8 @@
+using Spaceship.Props;
+
+namespace Objects {
+	/// <summary>
+	/// Empty Item subclass used as the wrench component.
+	/// </summary>
+	public class Wrench : Item {}
+}
