@@ -89,7 +89,7 @@ public class CameraController : MonoBehaviour
 
     void Update()
     {
-        if (gameData.state == GameData.State.Game)
+        if (gameData.state == GameData.State.InGame)
         {
             // Free look applies when nothing is in hand and either no observable is active or it
             // allows movement and the right button is up. Otherwise the mouse turns the held or

@@ -27,8 +27,6 @@ public class CreditsUI : MonoBehaviour
         while (timer < movementDuration)
         {
             timer += Time.deltaTime;
-            // The translate is applied twice each frame, so the real speed is twice movementSpeed.
-            movingGroup.transform.Translate(Vector3.up * (movementSpeed * Time.deltaTime));
             movingGroup.transform.Translate(Vector3.up * (movementSpeed * Time.deltaTime));
             yield return null;
         }

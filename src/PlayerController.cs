@@ -72,7 +72,7 @@ public class PlayerController : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (gameData.state == GameData.State.Game)
+        if (gameData.state == GameData.State.InGame)
         {
             UpdateInGame();
         }

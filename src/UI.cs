@@ -31,12 +31,12 @@ public class UI : MonoBehaviour
 
         // Each entry gets its own new GameObject; Init receives this UI object, the data entry,
         // the cursor sprite and the loaded font.
-        for (int i = 0; i < _gameData.Selectables.Length; ++i)
+        for (int i = 0; i < _gameData.Selectables.Count; ++i)
         {
             var newHighlight = new GameObject().AddComponent<DescriptionSelectable>(); 
             newHighlight.Init(gameObject, _gameData.Selectables[i], objectCursor, androgyneFont);
         }
-        for (int i = 0; i < _gameData.Items.Length; ++i)
+        for (int i = 0; i < _gameData.Items.Count; ++i)
         {
             var newHighlight = new GameObject().AddComponent<DescriptionItem>();
             newHighlight.Init(gameObject, _gameData.Items[i], objectCursor, androgyneFont);

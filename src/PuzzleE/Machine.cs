@@ -47,8 +47,7 @@ namespace PuzzleE
             for (var i = 0; i < slotsMachine.Length; i++)
             {
                 var sign = array[i];
-                // The integer upper bound is exclusive, so the last form is never chosen.
-                var index = Random.Range(0, array2.Length-1);
+                var index = Random.Range(0, array2.Length);
                 var form = array2[index];
                 var newSlot = Instantiate(prefabsSlots[index], parentSlots);
                 newSlot.gameObject.name = "Slot";

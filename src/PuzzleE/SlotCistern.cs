@@ -57,7 +57,7 @@ namespace PuzzleE
             associatedPiece.slotCistern = this;
             // Pieces lie flat, rotated 180 degrees differently depending on whether the slot's
             // local yaw is above 90 degrees.
-            associatedPiece.StopObserving(transform.position + transform.right * 0.25f, Quaternion.Euler(transform.localRotation.eulerAngles.y > 90f ? new Vector3(90, 0, 0) : new Vector3(90, 0, -180f)), render: true);
+            associatedPiece.StopObserving(transform.position + transform.right * 0.25f, Quaternion.Euler(transform.localRotation.eulerAngles.y > 90f ? new Vector3(90, 0, 0) : new Vector3(90, 0, -180f)), moveAnimation: true);
             AkSoundEngine.PostEvent("ClankZodiac", gameObject);
             // Disabling selection stops further clicks on the slot until PickupPiece turns it back
             // on.

@@ -59,7 +59,7 @@ namespace PuzzleE
             associatedPiece.slotMachine = this;
             // The piece rests 0.8 units in front of the parent along the slot's back axis, raised
             // 0.05, using the slot's rotation.
-            associatedPiece.StopObserving(transform.parent.position + transform.forward * -0.8f + transform.up * 0.05f, transform.rotation, render: true);
+            associatedPiece.StopObserving(transform.parent.position + transform.forward * -0.8f + transform.up * 0.05f, transform.rotation, moveAnimation: true);
             AkSoundEngine.PostEvent("ClankZodiac", gameObject);
             // AddPiece and RemovePiece must stay paired so the machine's count matches the filled
             // slots.

@@ -59,9 +59,7 @@ namespace Util
                 else if (_fadeOut > 0f && _state >= _fadeIn + _duration)
                 {
                     float outStrength = (_state - _fadeIn - _duration) / _fadeOut;
-                    // The fade-out phase is also evaluated with fadeInCurve; fadeOutCurve is never
-                    // read.
-                    strength *= _parameter.fadeInCurve.Evaluate(outStrength);
+                    strength *= _parameter.fadeOutCurve.Evaluate(outStrength);
                 }
 
                 // Each axis gets a random offset in the range [-strength/2, strength/2].

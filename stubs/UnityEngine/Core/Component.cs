@@ -1,0 +1,223 @@
+// Stand-in for the Unity engine: Component, Behaviour and MonoBehaviour with coroutines.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        private GameObject _gameObject;
+
+        internal void Attach(GameObject go) => _gameObject = go;
+
+        public GameObject gameObject => _gameObject;
+
+        public Transform transform => _gameObject.transform;
+
+        public override string name { get => _gameObject != null ? _gameObject.name : base.name; set { if (_gameObject != null) _gameObject.name = value; } }
+
+        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
+
+        public bool CompareTag(string tag) => gameObject.CompareTag(tag);
+
+        public T GetComponent<T>() => gameObject.GetComponent<T>();
+        public Component GetComponent(Type type) => gameObject.GetComponent(type);
+        public bool TryGetComponent<T>(out T component) => gameObject.TryGetComponent(out component);
+        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
+        public void GetComponents<T>(List<T> results) => gameObject.GetComponents(results);
+        public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
+        public T GetComponentInChildren<T>(bool includeInactive) => gameObject.GetComponentInChildren<T>(includeInactive);
+        public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
+        public T[] GetComponentsInChildren<T>(bool includeInactive) => gameObject.GetComponentsInChildren<T>(includeInactive);
+        public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
+        public T[] GetComponentsInParent<T>(bool includeInactive = false) => gameObject.GetComponentsInParent<T>(includeInactive);
+
+        public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
+    }
+
+    public class Behaviour : Component
+    {
+        private bool _enabled = true;
+
+        public bool enabled
+        {
+            get => _enabled;
+            set
+            {
+                if (_enabled == value) return;
+                _enabled = value;
+                Engine.OnEnabledChanged(this);
+            }
+        }
+
+        internal void SetEnabledSilently(bool value) => _enabled = value;
+
+        public bool isActiveAndEnabled => _enabled && gameObject != null && gameObject.activeInHierarchy && !destroyed;
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        internal readonly List<Coroutine> coroutines = new List<Coroutine>();
+
+        public bool useGUILayout { get; set; } = true;
+
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            if (routine == null) throw new ArgumentNullException(nameof(routine));
+            if (!gameObject.activeInHierarchy)
+            {
+                Debug.LogError($"Coroutine couldn't be started because the the game object '{name}' is inactive!");
+                return null;
+            }
+            var co = new Coroutine(this, routine);
+            coroutines.Add(co);
+            co.Advance();
+            return co;
+        }
+
+        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
+
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            var method = Engine.FindMethod(GetType(), methodName, value == null ? 0 : 1);
+            if (method == null) throw new MissingMethodException(GetType().Name, methodName);
+            var routine = (IEnumerator)method.Invoke(this, value == null ? null : new[] { value });
+            var co = StartCoroutine(routine);
+            if (co != null) co.methodName = methodName;
+            return co;
+        }
+
+        public void StopCoroutine(Coroutine routine)
+        {
+            if (routine == null) return;
+            routine.Stop();
+            coroutines.Remove(routine);
+        }
+
+        public void StopCoroutine(IEnumerator routine)
+        {
+            foreach (var co in coroutines.ToArray())
+                if (co.Root == routine) StopCoroutine(co);
+        }
+
+        public void StopCoroutine(string methodName)
+        {
+            foreach (var co in coroutines.ToArray())
+                if (co.methodName == methodName) StopCoroutine(co);
+        }
+
+        public void StopAllCoroutines()
+        {
+            foreach (var co in coroutines.ToArray()) co.Stop();
+            coroutines.Clear();
+        }
+
+        public void Invoke(string methodName, float time) => Engine.ScheduleInvoke(this, methodName, time);
+
+        public void CancelInvoke() => Engine.CancelInvoke(this, null);
+
+        public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
+
+        public static void print(object message) => Debug.Log(message);
+    }
+
+    public class YieldInstruction { }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float seconds;
+        public WaitForSeconds(float seconds) { this.seconds = seconds; }
+    }
+
+    public class WaitForEndOfFrame : YieldInstruction { }
+
+    public class AsyncOperation : YieldInstruction
+    {
+        public bool isDone { get; internal set; }
+        public float progress => isDone ? 1f : 0f;
+        public bool allowSceneActivation { get; set; } = true;
+        public event Action<AsyncOperation> completed;
+        internal void Complete()
+        {
+            isDone = true;
+            completed?.Invoke(this);
+        }
+    }
+
+    /// <summary>A running coroutine: a stack of enumerators resumed by the engine each frame.</summary>
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal readonly MonoBehaviour owner;
+        internal readonly IEnumerator Root;
+        internal string methodName;
+        private readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
+        private object _waiting;
+        private double _resumeAt;
+        public bool Finished { get; private set; }
+
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
+        {
+            this.owner = owner;
+            Root = routine;
+            _stack.Push(routine);
+        }
+
+        internal void Stop()
+        {
+            Finished = true;
+            _stack.Clear();
+        }
+
+        /// <summary>True when whatever it waits on lets it go on this frame.</summary>
+        internal bool Ready(bool endOfFrame)
+        {
+            switch (_waiting)
+            {
+                case null: return !endOfFrame;
+                case WaitForEndOfFrame _: return endOfFrame;
+                case WaitForSeconds _: return !endOfFrame && Time.timeAsDouble + 1e-6 >= _resumeAt;
+                case Coroutine c: return !endOfFrame && c.Finished;
+                case AsyncOperation op: return !endOfFrame && op.isDone;
+                case CustomYieldInstruction cy: return !endOfFrame && !cy.keepWaiting;
+                default: return !endOfFrame;
+            }
+        }
+
+        internal void Advance()
+        {
+            while (!Finished && _stack.Count > 0)
+            {
+                var top = _stack.Peek();
+                bool moved;
+                try { moved = top.MoveNext(); }
+                catch (Exception e) { Stop(); Debug.LogException(e); throw; }
+                if (Finished) return;
+                if (!moved)
+                {
+                    _stack.Pop();
+                    continue;
+                }
+                var current = top.Current;
+                if (current is IEnumerator nested)
+                {
+                    _stack.Push(nested);
+                    continue;
+                }
+                _waiting = current;
+                if (current is WaitForSeconds w) _resumeAt = Time.timeAsDouble + w.seconds;
+                return;
+            }
+            Finished = true;
+        }
+    }
+
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current => null;
+        public bool MoveNext() => keepWaiting;
+        public void Reset() { }
+    }
+}

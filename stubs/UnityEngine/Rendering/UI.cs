@@ -1,0 +1,293 @@
+// Stand-in for the Unity engine: the UI (Canvas, CanvasGroup, Font, UnityEngine.UI graphics, layout and effects), state only.
+using System;
+
+namespace UnityEngine
+{
+    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
+
+    [Flags]
+    public enum AdditionalCanvasShaderChannels
+    {
+        None = 0,
+        TexCoord1 = 1,
+        TexCoord2 = 2,
+        TexCoord3 = 4,
+        Normal = 8,
+        Tangent = 16,
+    }
+
+    public enum TextAnchor
+    {
+        UpperLeft, UpperCenter, UpperRight,
+        MiddleLeft, MiddleCenter, MiddleRight,
+        LowerLeft, LowerCenter, LowerRight,
+    }
+
+    public enum HorizontalWrapMode { Wrap = 0, Overflow = 1 }
+
+    public enum VerticalWrapMode { Truncate = 0, Overflow = 1 }
+
+    public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
+
+    [RequireComponent(typeof(RectTransform))]
+    public class Canvas : Behaviour
+    {
+        public RenderMode renderMode { get; set; } = RenderMode.ScreenSpaceOverlay;
+        public Camera worldCamera { get; set; }
+        public int sortingOrder { get; set; }
+        public AdditionalCanvasShaderChannels additionalShaderChannels { get; set; }
+    }
+
+    public class CanvasGroup : Behaviour
+    {
+        public float alpha { get; set; } = 1f;
+        public bool interactable { get; set; } = true;
+        public bool blocksRaycasts { get; set; } = true;
+    }
+
+    public class RectOffset
+    {
+        public RectOffset() { }
+
+        public RectOffset(int left, int right, int top, int bottom)
+        {
+            this.left = left;
+            this.right = right;
+            this.top = top;
+            this.bottom = bottom;
+        }
+
+        public int left { get; set; }
+        public int right { get; set; }
+        public int top { get; set; }
+        public int bottom { get; set; }
+        public int horizontal => left + right;
+        public int vertical => top + bottom;
+    }
+
+    public static class RectTransformUtility
+    {
+        /// <summary>
+        /// Kept plain, as for a screen-space-overlay canvas: the local point is the screen point minus
+        /// the rectangle's position on the screen (its world position). Rotation and scale are ignored.
+        /// </summary>
+        public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
+        {
+            if (rect == null)
+            {
+                localPoint = Vector2.zero;
+                return false;
+            }
+            Vector3 position = rect.position;
+            localPoint = new Vector2(screenPoint.x - position.x, screenPoint.y - position.y);
+            return true;
+        }
+    }
+
+    public struct CharacterInfo
+    {
+        public int index;
+        public int size;
+        public FontStyle style;
+        public int advance { get; set; }
+        public int glyphWidth { get; set; }
+        public int glyphHeight { get; set; }
+    }
+
+    /// <summary>A font whose every glyph has the same advance (<see cref="glyphAdvance"/>, 7 by default).</summary>
+    public sealed class Font : Object
+    {
+        public Font() { }
+
+        public Font(string name) { this.name = name; }
+
+        /// <summary>Host side: the advance every character gets, in pixels at the font's size.</summary>
+        public int glyphAdvance { get; set; } = 7;
+
+        public void RequestCharactersInTexture(string characters) { }
+        public void RequestCharactersInTexture(string characters, int size) { }
+        public void RequestCharactersInTexture(string characters, int size, FontStyle style) { }
+
+        public bool GetCharacterInfo(char ch, out CharacterInfo info) => GetCharacterInfo(ch, out info, 0, FontStyle.Normal);
+        public bool GetCharacterInfo(char ch, out CharacterInfo info, int size) => GetCharacterInfo(ch, out info, size, FontStyle.Normal);
+
+        public bool GetCharacterInfo(char ch, out CharacterInfo info, int size, FontStyle style)
+        {
+            info = new CharacterInfo
+            {
+                index = ch,
+                size = size,
+                style = style,
+                advance = glyphAdvance,
+                glyphWidth = glyphAdvance,
+                glyphHeight = glyphAdvance * 2,
+            };
+            return true;
+        }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    /// <summary>Base of the UI graphics: colour, material, raycast target; always on a RectTransform.</summary>
+    [RequireComponent(typeof(RectTransform))]
+    public abstract class Graphic : Behaviour
+    {
+        private static Material _defaultGraphicMaterial;
+
+        private Material _material;
+
+        /// <summary>The material every graphic uses when none is set.</summary>
+        public static Material defaultGraphicMaterial
+        {
+            get
+            {
+                if (_defaultGraphicMaterial == null)
+                    _defaultGraphicMaterial = new Material(Shader.Find("UI/Default")) { name = "Default UI Material" };
+                return _defaultGraphicMaterial;
+            }
+        }
+
+        public Color color { get; set; } = Color.white;
+        public bool raycastTarget { get; set; } = true;
+
+        public virtual Material material
+        {
+            get => _material != null ? _material : defaultGraphicMaterial;
+            set => _material = value;
+        }
+
+        public RectTransform rectTransform => transform as RectTransform ?? GetComponent<RectTransform>();
+
+        internal static void ResetDefaults() => _defaultGraphicMaterial = null;
+    }
+
+    public abstract class MaskableGraphic : Graphic
+    {
+        public bool maskable { get; set; } = true;
+    }
+
+    public class Image : MaskableGraphic
+    {
+        public enum Type { Simple = 0, Sliced = 1, Tiled = 2, Filled = 3 }
+
+        private float _fillAmount = 1f;
+
+        public Sprite sprite { get; set; }
+        public Type type { get; set; } = Type.Simple;
+        public bool preserveAspect { get; set; }
+
+        public float fillAmount
+        {
+            get => _fillAmount;
+            set => _fillAmount = Mathf.Clamp01(value);
+        }
+
+        /// <summary>Sizes the RectTransform to the sprite's size in pixels.</summary>
+        public void SetNativeSize()
+        {
+            if (sprite == null) return;
+            RectTransform rt = rectTransform;
+            if (rt == null) return;
+            rt.sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height);
+        }
+    }
+
+    public class RawImage : MaskableGraphic
+    {
+        public Texture texture { get; set; }
+    }
+
+    public class Text : MaskableGraphic
+    {
+        private string _text = "";
+
+        public string text
+        {
+            get => _text;
+            set => _text = value ?? "";
+        }
+
+        public Font font { get; set; }
+        public int fontSize { get; set; } = 14;
+        public FontStyle fontStyle { get; set; } = FontStyle.Normal;
+        public TextAnchor alignment { get; set; } = TextAnchor.UpperLeft;
+        public HorizontalWrapMode horizontalOverflow { get; set; } = HorizontalWrapMode.Wrap;
+        public VerticalWrapMode verticalOverflow { get; set; } = VerticalWrapMode.Truncate;
+        public bool supportRichText { get; set; } = true;
+        public float lineSpacing { get; set; } = 1f;
+    }
+
+    /// <summary>The UI drop-shadow effect.</summary>
+    public class Shadow : Behaviour
+    {
+        public Color effectColor { get; set; } = new Color(0f, 0f, 0f, 0.5f);
+        public Vector2 effectDistance { get; set; } = new Vector2(1f, -1f);
+        public bool useGraphicAlpha { get; set; } = true;
+    }
+
+    /// <summary>The UI outline effect (not the game's Outline namespace).</summary>
+    public class Outline : Shadow { }
+
+    public abstract class LayoutGroup : Behaviour
+    {
+        private RectOffset _padding = new RectOffset();
+
+        public RectOffset padding
+        {
+            get => _padding;
+            set => _padding = value ?? new RectOffset();
+        }
+
+        public TextAnchor childAlignment { get; set; } = TextAnchor.UpperLeft;
+    }
+
+    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
+    {
+        public float spacing { get; set; }
+    }
+
+    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+
+    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+
+    public static class LayoutRebuilder
+    {
+        /// <summary>Host side: how many forced rebuilds were asked for since the last reset.</summary>
+        public static int rebuildCount { get; private set; }
+
+        /// <summary>Host side: the last rectangle a rebuild was forced on.</summary>
+        public static RectTransform lastRebuilt { get; private set; }
+
+        /// <summary>Nothing is laid out; the call is counted.</summary>
+        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot)
+        {
+            if (layoutRoot == null) throw new ArgumentNullException(nameof(layoutRoot));
+            rebuildCount++;
+            lastRebuilt = layoutRoot;
+        }
+
+        internal static void Reset()
+        {
+            rebuildCount = 0;
+            lastRebuilt = null;
+        }
+    }
+
+    [RequireComponent(typeof(Canvas))]
+    public class CanvasScaler : Behaviour
+    {
+        public enum ScaleMode { ConstantPixelSize = 0, ScaleWithScreenSize = 1, ConstantPhysicalSize = 2 }
+
+        public ScaleMode uiScaleMode { get; set; } = ScaleMode.ConstantPixelSize;
+        public float scaleFactor { get; set; } = 1f;
+        public Vector2 referenceResolution { get; set; } = new Vector2(800f, 600f);
+        public float matchWidthOrHeight { get; set; }
+    }
+
+    [RequireComponent(typeof(Canvas))]
+    public class GraphicRaycaster : Behaviour
+    {
+        public bool ignoreReversedGraphics { get; set; } = true;
+    }
+}
