@@ -14,6 +14,13 @@ public abstract class OldItem : OldObservable, IItem
 	public Vector3 offsetName;
 
 
+	// Registered on Awake, as OldSelectable does, so UI.Start finds every item.
+	protected override void Awake()
+	{
+		base.Awake();
+		gameData.AddItem(this);
+	}
+
 	protected override void Start()
 	{
 		inventoryData = Toolbox.Instance.Get<InventoryData>();
@@ -21,8 +28,6 @@ public abstract class OldItem : OldObservable, IItem
 		colorOutline = Color.cyan;
 
 		base.Start();
-		
-		gameData.AddItem(this);
 	}
 	
 	IEnumerator Stock()

@@ -38,10 +38,15 @@ namespace Spaceship.Props
         private Quaternion _originalRotation;
         private Vector3 _targetPosition;
         
+        // Fetched on Awake: Emplacement.Place calls StopObserving on a fuse it has just instantiated.
+        protected virtual void Awake()
+        {
+            playerData = Data.Singleton<Data.Toolbox>.Instance.Get<Data.PlayerData>();
+        }
+
         protected override void Start()
         {
             base.Start();
-            playerData = Data.Singleton<Data.Toolbox>.Instance.Get<Data.PlayerData>();
             // Without an assigned anchor, the player's shared observe transform is used.
             if (!observableData.observeTransform) observableData.observeTransform = playerData.Player.observableTransform;
         }

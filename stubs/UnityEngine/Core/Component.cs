@@ -155,6 +155,7 @@ namespace UnityEngine
         private readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
         private object _waiting;
         private double _resumeAt;
+        private int _waitFrame;
         public bool Finished { get; private set; }
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
@@ -175,13 +176,13 @@ namespace UnityEngine
         {
             switch (_waiting)
             {
-                case null: return !endOfFrame;
+                case null: return !endOfFrame && Time.frameCount > _waitFrame;
                 case WaitForEndOfFrame _: return endOfFrame;
                 case WaitForSeconds _: return !endOfFrame && Time.timeAsDouble + 1e-6 >= _resumeAt;
                 case Coroutine c: return !endOfFrame && c.Finished;
                 case AsyncOperation op: return !endOfFrame && op.isDone;
                 case CustomYieldInstruction cy: return !endOfFrame && !cy.keepWaiting;
-                default: return !endOfFrame;
+                default: return !endOfFrame && Time.frameCount > _waitFrame;
             }
         }
 
@@ -206,6 +207,7 @@ namespace UnityEngine
                     continue;
                 }
                 _waiting = current;
+                _waitFrame = Time.frameCount;
                 if (current is WaitForSeconds w) _resumeAt = Time.timeAsDouble + w.seconds;
                 return;
             }

@@ -20,8 +20,8 @@ namespace UnityEngine
         {
             Time.Advance(deltaTime);
             Input.BeginFrame();
-            Physics.StepTriggers();
             Engine.RunStarts();
+            Physics.StepTriggers();
             Engine.RunMessage("Update");
             Engine.RunInvokes();
             Engine.RunCoroutines(false);
@@ -48,6 +48,9 @@ namespace UnityEngine
 
         public static void ReleaseAll() => Input.held.Clear();
 
+        /// <summary>Sends OnDrawGizmos to the running behaviours, as the editor's scene view does.</summary>
+        public static void DrawGizmos() => Engine.RunMessage("OnDrawGizmos");
+
         /// <summary>Moves the mouse by this many pixels during the next frame.</summary>
         public static void MoveMouse(float dx, float dy) => Input.mouseDelta += new Vector2(dx, dy);
 
@@ -72,6 +75,7 @@ namespace UnityEngine
             Input.Reset();
             SceneManagement.SceneManager.Reset();
             QuitRequested = false;
+            Debug.Messages.Clear();
             Random.InitState(0);
             ResetHooks?.Invoke();
         }

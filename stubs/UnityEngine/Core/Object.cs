@@ -72,7 +72,7 @@ namespace UnityEngine
 
         public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
 
-        /// <summary>Active and enabled objects only.</summary>
+        /// <summary>Objects on active GameObjects only; disabled components are found too, as in Unity.</summary>
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
 
         public static Object[] FindObjectsOfType(Type type)
@@ -85,7 +85,6 @@ namespace UnityEngine
                 foreach (var c in go.components)
                 {
                     if (!type.IsInstanceOfType(c) || !c) continue;
-                    if (c is Behaviour b && !b.enabled) continue;
                     result.Add(c);
                 }
             }
@@ -163,6 +162,7 @@ namespace UnityEngine
             {
                 if (c is Transform || !c) continue;
                 var cc = clone.AddComponentRaw(c.GetType());
+                if (c is Behaviour b) ((Behaviour)cc).SetEnabledSilently(b.enabled);
                 map[c] = cc;
             }
             foreach (Transform child in source.transform)
