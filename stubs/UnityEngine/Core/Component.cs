@@ -23,16 +23,13 @@ namespace UnityEngine
         public bool CompareTag(string tag) => gameObject.CompareTag(tag);
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public bool TryGetComponent<T>(out T component) => gameObject.TryGetComponent(out component);
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
-        public void GetComponents<T>(List<T> results) => gameObject.GetComponents(results);
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
         public T GetComponentInChildren<T>(bool includeInactive) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive) => gameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => gameObject.GetComponentsInParent<T>(includeInactive);
 
         public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
     }
@@ -60,8 +57,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
-
-        public bool useGUILayout { get; set; } = true;
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -119,8 +114,6 @@ namespace UnityEngine
         public void CancelInvoke() => Engine.CancelInvoke(this, null);
 
         public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class YieldInstruction { }
@@ -131,19 +124,10 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public class WaitForEndOfFrame : YieldInstruction { }
-
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress => isDone ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
-        public event Action<AsyncOperation> completed;
-        internal void Complete()
-        {
-            isDone = true;
-            completed?.Invoke(this);
-        }
+        internal void Complete() => isDone = true;
     }
 
     /// <summary>A running coroutine: a stack of enumerators resumed by the engine each frame.</summary>
@@ -177,11 +161,9 @@ namespace UnityEngine
             switch (_waiting)
             {
                 case null: return !endOfFrame && Time.frameCount > _waitFrame;
-                case WaitForEndOfFrame _: return endOfFrame;
                 case WaitForSeconds _: return !endOfFrame && Time.timeAsDouble + 1e-6 >= _resumeAt;
                 case Coroutine c: return !endOfFrame && c.Finished;
                 case AsyncOperation op: return !endOfFrame && op.isDone;
-                case CustomYieldInstruction cy: return !endOfFrame && !cy.keepWaiting;
                 default: return !endOfFrame && Time.frameCount > _waitFrame;
             }
         }
@@ -193,7 +175,7 @@ namespace UnityEngine
                 var top = _stack.Peek();
                 bool moved;
                 try { moved = top.MoveNext(); }
-                catch (Exception e) { Stop(); Debug.LogException(e); throw; }
+                catch (Exception) { Stop(); throw; }
                 if (Finished) return;
                 if (!moved)
                 {
@@ -213,13 +195,5 @@ namespace UnityEngine
             }
             Finished = true;
         }
-    }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
     }
 }

@@ -63,8 +63,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isStatic { get; set; }
-
         public SceneManagement.Scene scene => new SceneManagement.Scene(dontDestroyOnLoad ? "DontDestroyOnLoad" : SceneManagement.SceneManager.GetActiveScene().name);
 
         public void SetActive(bool value)
@@ -128,8 +126,6 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
 
-        public Component GetComponent(string type) => components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type);
-
         public bool TryGetComponent<T>(out T component)
         {
             component = GetComponent<T>();
@@ -146,20 +142,9 @@ namespace UnityEngine
 
         public Component[] GetComponents(Type type) => components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
 
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
-            results.AddRange(GetComponents<T>());
-        }
-
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 
         public T GetComponentInChildren<T>(bool includeInactive) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
-
-        public Component GetComponentInChildren(Type type, bool includeInactive)
-            => HierarchyComponents(includeInactive).FirstOrDefault(type.IsInstanceOfType);
 
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 
@@ -176,15 +161,6 @@ namespace UnityEngine
                 if (c != null) return c;
             }
             return default;
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var result = new List<T>();
-            for (var t = transform; t != null; t = t.parent)
-                if (includeInactive || t.gameObject.activeInHierarchy)
-                    result.AddRange(t.gameObject.GetComponents<T>());
-            return result.ToArray();
         }
 
         /// <summary>Self first, then children depth first; inactive objects left out unless asked.</summary>
@@ -232,12 +208,6 @@ namespace UnityEngine
             }
             return Engine.GameObjects.FirstOrDefault(g => g && g.name == name && g.activeInHierarchy);
         }
-
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-
-        public static GameObject FindGameObjectWithTag(string tag) => Engine.GameObjects.FirstOrDefault(g => g && g.CompareTag(tag) && g.activeInHierarchy);
-
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.GameObjects.Where(g => g && g.CompareTag(tag) && g.activeInHierarchy).ToArray();
 
         #endregion
     }

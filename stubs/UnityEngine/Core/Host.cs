@@ -57,8 +57,6 @@ namespace UnityEngine
         /// <summary>Turns the wheel by this many notches during the next frame.</summary>
         public static void Scroll(float notches) => Input.scrollDelta += notches;
 
-        public static void SetMousePosition(Vector3 position) => Input.mousePosition = position;
-
         /// <summary>Seeds UnityEngine.Random.</summary>
         public static void Seed(int seed) => Random.InitState(seed);
 
@@ -88,33 +86,22 @@ namespace UnityEngine
     {
         private static double _time;
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime => deltaTime;
-        public static float smoothDeltaTime => deltaTime;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float time => (float)_time;
         public static double timeAsDouble => _time;
-        public static float unscaledTime => (float)_time;
-        public static float timeSinceLevelLoad => (float)(_time - _levelLoadTime);
         public static int frameCount { get; private set; }
-        public static float timeScale { get; set; } = 1f;
-        private static double _levelLoadTime;
 
         internal static void Advance(float dt)
         {
-            deltaTime = dt * timeScale;
+            deltaTime = dt;
             _time += deltaTime;
             frameCount++;
         }
-
-        internal static void LevelLoaded() => _levelLoadTime = _time;
 
         internal static void Reset()
         {
             _time = 0;
             deltaTime = 0;
             frameCount = 0;
-            timeScale = 1;
-            _levelLoadTime = 0;
         }
     }
 
@@ -122,7 +109,6 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 1920;
         public static int height { get; set; } = 1080;
-        public static bool fullScreen { get; set; } = true;
     }
 
     public enum CursorLockMode { None = 0, Locked = 1, Confined = 2 }
@@ -135,12 +121,7 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static bool isPlaying => true;
-        public static bool isEditor => false;
-        public static int targetFrameRate { get; set; } = -1;
-        public static string dataPath => AppContext.BaseDirectory;
         public static void Quit() => Host.QuitRequested = true;
-        public static void Quit(int exitCode) => Host.QuitRequested = true;
     }
 
     public static class Debug
@@ -158,15 +139,9 @@ namespace UnityEngine
 
         public static void Log(object message) => Write("", message);
         public static void Log(object message, Object context) => Write("", message);
-        public static void LogFormat(string format, params object[] args) => Write("", string.Format(format, args));
         public static void LogWarning(object message) => Write("Warning: ", message);
         public static void LogWarning(object message, Object context) => Write("Warning: ", message);
         public static void LogError(object message) => Write("Error: ", message);
         public static void LogError(object message, Object context) => Write("Error: ", message);
-        public static void LogException(Exception exception) => Write("Exception: ", exception.Message);
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
     }
 }

@@ -58,25 +58,12 @@ namespace UnityEngine
 
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
-
-        public static bool anyKey => _thisFrame.Count > 0;
-        public static bool anyKeyDown
-        {
-            get
-            {
-                foreach (var k in _thisFrame) if (!_lastFrame.Contains(k)) return true;
-                return false;
-            }
-        }
 
         public static Vector3 mousePosition
         {
             get => _mousePosition ?? new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
             internal set => _mousePosition = value;
         }
-
-        public static Vector2 mouseScrollDelta => new Vector2(0, _frameScroll);
 
         /// <summary>Axes as the project's input settings define them; keys give -1, 0 or 1.</summary>
         public static float GetAxisRaw(string axisName)

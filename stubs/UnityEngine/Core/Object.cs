@@ -16,8 +16,6 @@ namespace UnityEngine
 
         public virtual string name { get => _name; set => _name = value ?? ""; }
 
-        public HideFlags hideFlags { get; set; }
-
         public int GetInstanceID() => _id;
 
         public override string ToString() => $"{name} ({GetType().FullName})";
@@ -70,8 +68,6 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
 
-        public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
-
         /// <summary>Objects on active GameObjects only; disabled components are found too, as in Unity.</summary>
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
 
@@ -95,22 +91,11 @@ namespace UnityEngine
 
         #region Instantiate
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, true, null, null);
+        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, true);
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Instantiate(original, parent, false);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false);
 
-        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
-            => (T)Clone(original, parent, instantiateInWorldSpace, null, null);
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-            => (T)Clone(original, null, true, position, rotation);
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-            => (T)Clone(original, parent, true, position, rotation);
-
-        public static Object Instantiate(Object original) => Clone(original, null, true, null, null);
-
-        private static Object Clone(Object original, Transform parent, bool worldSpace, Vector3? position, Quaternion? rotation)
+        private static Object Clone(Object original, Transform parent, bool worldSpace)
         {
             if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject sourceGo = original as GameObject ?? (original as Component)?.gameObject;
@@ -137,11 +122,9 @@ namespace UnityEngine
                 }
             clone.name = sourceGo.name + "(Clone)";
 
-            if (position.HasValue)
-                clone.transform.SetLocal(position.Value, rotation.Value, sourceGo.transform.localScale);
-            else if (parent == null || worldSpace)
+            if (parent == null || worldSpace)
                 clone.transform.SetLocal(sourceGo.transform.position, sourceGo.transform.rotation, sourceGo.transform.localScale);
-            if (parent != null) clone.transform.SetParent(parent, worldSpace || position.HasValue);
+            if (parent != null) clone.transform.SetParent(parent, worldSpace);
 
             clone.holdLifecycle = false;
             Engine.Activate(clone);
@@ -254,7 +237,4 @@ namespace UnityEngine
 
         #endregion
     }
-
-    [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
 }

@@ -24,12 +24,10 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         public string text { get; }
-        public byte[] bytes { get; }
 
         public TextAsset(string text)
         {
             this.text = text;
-            bytes = System.Text.Encoding.UTF8.GetBytes(text);
         }
 
         public override string ToString() => text;
@@ -133,7 +131,5 @@ namespace UnityEngine
             }
             return result.ToArray();
         }
-
-        public static void UnloadUnusedAssets() { }
     }
 }

@@ -10,8 +10,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; }
         public Scene(string name) { this.name = name; }
-        public bool IsValid() => name != null;
-        public bool isLoaded => name != null;
     }
 
     public static class SceneManager
@@ -24,9 +22,6 @@ namespace UnityEngine.SceneManagement
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
         public static Scene GetActiveScene() => new Scene(_active);
-
-        /// <summary>Host side: names the scene the host laid out first.</summary>
-        public static void SetActiveSceneName(string name) => _active = name;
 
         /// <summary>Completes at the end of this frame, as Unity's does on the next.</summary>
         public static void LoadScene(string sceneName) => LoadSceneAsync(sceneName);
@@ -53,7 +48,6 @@ namespace UnityEngine.SceneManagement
                 if (go && go.transform.parent == null && !go.dontDestroyOnLoad)
                     Engine.DestroyNow(go);
             _active = name;
-            Time.LevelLoaded();
             sceneLoaded?.Invoke(new Scene(name), LoadSceneMode.Single);
             op.Complete();
         }

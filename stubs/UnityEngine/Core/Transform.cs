@@ -95,22 +95,11 @@ namespace UnityEngine
             return false;
         }
 
-        public int GetSiblingIndex() => _parent == null ? 0 : _parent.Children.IndexOf(this);
-
-        public void SetSiblingIndex(int index)
+        public void SetAsFirstSibling()
         {
             if (_parent == null) return;
             _parent.Children.Remove(this);
-            _parent.Children.Insert(Mathf.Clamp(index, 0, _parent.Children.Count), this);
-        }
-
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public void DetachChildren()
-        {
-            foreach (var c in Children.ToArray()) c.SetParent(null, true);
+            _parent.Children.Insert(0, this);
         }
 
         public IEnumerator GetEnumerator() => Children.ToArray().GetEnumerator();
@@ -141,9 +130,9 @@ namespace UnityEngine
 
         public Vector3 lossyScale => _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale);
 
-        public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
-        public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
-        public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
+        public Vector3 forward => rotation * Vector3.forward;
+        public Vector3 right => rotation * Vector3.right;
+        public Vector3 up => rotation * Vector3.up;
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -160,7 +149,6 @@ namespace UnityEngine
 
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
         public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-        public Vector3 TransformVector(Vector3 v) => TransformPoint(v) - TransformPoint(Vector3.zero);
 
         #endregion
 
@@ -173,23 +161,6 @@ namespace UnityEngine
 
         public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
 
-        public void Translate(Vector3 translation, Transform relativeTo)
-            => position += relativeTo ? relativeTo.TransformDirection(translation) : translation;
-
-        public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
-
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            var q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) localRotation = _localRotation * q;
-            else rotation = q * rotation;
-        }
-
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z), Space.Self);
-
-        public void Rotate(float x, float y, float z, Space relativeTo) => Rotate(new Vector3(x, y, z), relativeTo);
-
-        public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
 
         public void Rotate(Vector3 axis, float angle, Space relativeTo)
         {
@@ -198,15 +169,6 @@ namespace UnityEngine
             else rotation = q * rotation;
         }
 
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            var q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
-
-        public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-        public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
         public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
 
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
@@ -232,19 +194,7 @@ namespace UnityEngine
             set => localPosition = new Vector3(value.x, value.y, localPosition.z);
         }
 
-        public Vector3 anchoredPosition3D
-        {
-            get => localPosition;
-            set => localPosition = value;
-        }
-
-        public Vector2 offsetMin { get; set; }
-        public Vector2 offsetMax { get; set; }
-
         public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-            => sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
 
         internal void CopyRect(RectTransform other)
         {
@@ -252,10 +202,6 @@ namespace UnityEngine
             anchorMin = other.anchorMin;
             anchorMax = other.anchorMax;
             sizeDelta = other.sizeDelta;
-            offsetMin = other.offsetMin;
-            offsetMax = other.offsetMax;
         }
-
-        public enum Axis { Horizontal = 0, Vertical = 1 }
     }
 }

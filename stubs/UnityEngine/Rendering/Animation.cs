@@ -58,10 +58,6 @@ namespace UnityEngine
         public float GetFloat(string name) => GetFloat(StringToHash(name));
         public float GetFloat(int id) => _parameters.TryGetValue(id, out var v) && v is float f ? f : 0f;
 
-        public void SetInteger(string name, int value) => SetInteger(StringToHash(name), value);
-        public void SetInteger(int id, int value) => _parameters[id] = value;
-        public int GetInteger(string name) => GetInteger(StringToHash(name));
-        public int GetInteger(int id) => _parameters.TryGetValue(id, out var v) && v is int i ? i : 0;
 
         public void SetTrigger(string name) => SetTrigger(StringToHash(name));
         public void SetTrigger(int id)
@@ -70,8 +66,6 @@ namespace UnityEngine
             _triggersSet.Add(NameOf(id));
         }
 
-        public void ResetTrigger(string name) => ResetTrigger(StringToHash(name));
-        public void ResetTrigger(int id) => _parameters[id] = false;
 
         #endregion
 
@@ -143,8 +137,6 @@ namespace UnityEngine
             return name == _name || name == _layerName + "." + _name;
         }
 
-        public int shortNameHash => _name == null ? 0 : Animator.StringToHash(_name);
-        public int fullPathHash => _name == null ? 0 : Animator.StringToHash(_layerName + "." + _name);
         public float normalizedTime { get; }
         public float speed { get; }
         public float length => 1f;
@@ -169,7 +161,6 @@ namespace UnityEngine
             return true;
         }
 
-        public bool IsPlaying(string name) => isPlaying && _current == name;
 
         public void Stop()
         {
@@ -179,9 +170,6 @@ namespace UnityEngine
 
         /// <summary>Host side: how many times Play was called.</summary>
         public int playCount => _played.Count;
-
-        /// <summary>Host side: the clips played, in order ("" for the default clip).</summary>
-        public IReadOnlyList<string> clipsPlayed => _played;
     }
 
     public enum ParticleSystemStopBehavior { StopEmittingAndClear = 0, StopEmitting = 1 }

@@ -16,10 +16,6 @@ namespace UnityEngine.Rendering
     {
         private VolumeProfile _profile;
 
-        public bool isGlobal = true;
-        public float weight = 1f;
-        public float priority;
-        public float blendDistance;
         public VolumeProfile sharedProfile;
 
         public VolumeProfile profile
@@ -415,10 +411,6 @@ namespace UnityEngine.Rendering.HighDefinition
     /// <summary>Holds custom passes; the host's render step runs them while it is enabled on an active object.</summary>
     public class CustomPassVolume : Behaviour
     {
-        public bool isGlobal = true;
-        public float fadeRadius;
-        public float priority;
-        public CustomPassInjectionPoint injectionPoint = CustomPassInjectionPoint.BeforeTransparent;
         public List<CustomPass> customPasses = new List<CustomPass>();
 
         public CustomPass AddPassOfType<T>() where T : CustomPass => AddPassOfType(typeof(T));

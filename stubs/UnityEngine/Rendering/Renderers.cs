@@ -228,19 +228,10 @@ namespace UnityEngine
             set => SetTexture(MainTexId, value);
         }
 
-        /// <summary>True once the property has been set on this material (or its source).</summary>
-        public bool HasProperty(string name) => HasProperty(Shader.PropertyToID(name));
-        public bool HasProperty(int nameID) => _properties.ContainsKey(nameID);
-
         public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
         public void SetFloat(int nameID, float value) => _properties[nameID] = value;
         public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));
         public float GetFloat(int nameID) => _properties.TryGetValue(nameID, out var v) && v is float f ? f : 0f;
-
-        public void SetInt(string name, int value) => SetFloat(name, value);
-        public void SetInt(int nameID, int value) => SetFloat(nameID, value);
-        public int GetInt(string name) => (int)GetFloat(name);
-        public int GetInt(int nameID) => (int)GetFloat(nameID);
 
         public void SetColor(string name, Color value) => SetColor(Shader.PropertyToID(name), value);
         public void SetColor(int nameID, Color value) => _properties[nameID] = value;

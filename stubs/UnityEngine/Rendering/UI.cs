@@ -27,42 +27,24 @@ namespace UnityEngine
 
     public enum VerticalWrapMode { Truncate = 0, Overflow = 1 }
 
-    public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
-
     [RequireComponent(typeof(RectTransform))]
     public class Canvas : Behaviour
     {
         public RenderMode renderMode { get; set; } = RenderMode.ScreenSpaceOverlay;
-        public Camera worldCamera { get; set; }
-        public int sortingOrder { get; set; }
         public AdditionalCanvasShaderChannels additionalShaderChannels { get; set; }
     }
 
     public class CanvasGroup : Behaviour
     {
         public float alpha { get; set; } = 1f;
-        public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
     }
 
     public class RectOffset
     {
-        public RectOffset() { }
-
-        public RectOffset(int left, int right, int top, int bottom)
-        {
-            this.left = left;
-            this.right = right;
-            this.top = top;
-            this.bottom = bottom;
-        }
-
         public int left { get; set; }
         public int right { get; set; }
         public int top { get; set; }
         public int bottom { get; set; }
-        public int horizontal => left + right;
-        public int vertical => top + bottom;
     }
 
     public static class RectTransformUtility
@@ -86,42 +68,22 @@ namespace UnityEngine
 
     public struct CharacterInfo
     {
-        public int index;
-        public int size;
-        public FontStyle style;
         public int advance { get; set; }
-        public int glyphWidth { get; set; }
-        public int glyphHeight { get; set; }
     }
 
     /// <summary>A font whose every glyph has the same advance (<see cref="glyphAdvance"/>, 7 by default).</summary>
     public sealed class Font : Object
     {
-        public Font() { }
-
         public Font(string name) { this.name = name; }
 
         /// <summary>Host side: the advance every character gets, in pixels at the font's size.</summary>
         public int glyphAdvance { get; set; } = 7;
 
         public void RequestCharactersInTexture(string characters) { }
-        public void RequestCharactersInTexture(string characters, int size) { }
-        public void RequestCharactersInTexture(string characters, int size, FontStyle style) { }
 
-        public bool GetCharacterInfo(char ch, out CharacterInfo info) => GetCharacterInfo(ch, out info, 0, FontStyle.Normal);
-        public bool GetCharacterInfo(char ch, out CharacterInfo info, int size) => GetCharacterInfo(ch, out info, size, FontStyle.Normal);
-
-        public bool GetCharacterInfo(char ch, out CharacterInfo info, int size, FontStyle style)
+        public bool GetCharacterInfo(char ch, out CharacterInfo info)
         {
-            info = new CharacterInfo
-            {
-                index = ch,
-                size = size,
-                style = style,
-                advance = glyphAdvance,
-                glyphWidth = glyphAdvance,
-                glyphHeight = glyphAdvance * 2,
-            };
+            info = new CharacterInfo { advance = glyphAdvance };
             return true;
         }
     }
@@ -162,26 +124,9 @@ namespace UnityEngine.UI
         internal static void ResetDefaults() => _defaultGraphicMaterial = null;
     }
 
-    public abstract class MaskableGraphic : Graphic
+    public class Image : Graphic
     {
-        public bool maskable { get; set; } = true;
-    }
-
-    public class Image : MaskableGraphic
-    {
-        public enum Type { Simple = 0, Sliced = 1, Tiled = 2, Filled = 3 }
-
-        private float _fillAmount = 1f;
-
         public Sprite sprite { get; set; }
-        public Type type { get; set; } = Type.Simple;
-        public bool preserveAspect { get; set; }
-
-        public float fillAmount
-        {
-            get => _fillAmount;
-            set => _fillAmount = Mathf.Clamp01(value);
-        }
 
         /// <summary>Sizes the RectTransform to the sprite's size in pixels.</summary>
         public void SetNativeSize()
@@ -193,12 +138,12 @@ namespace UnityEngine.UI
         }
     }
 
-    public class RawImage : MaskableGraphic
+    public class RawImage : Graphic
     {
         public Texture texture { get; set; }
     }
 
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         private string _text = "";
 
@@ -210,12 +155,9 @@ namespace UnityEngine.UI
 
         public Font font { get; set; }
         public int fontSize { get; set; } = 14;
-        public FontStyle fontStyle { get; set; } = FontStyle.Normal;
         public TextAnchor alignment { get; set; } = TextAnchor.UpperLeft;
         public HorizontalWrapMode horizontalOverflow { get; set; } = HorizontalWrapMode.Wrap;
         public VerticalWrapMode verticalOverflow { get; set; } = VerticalWrapMode.Truncate;
-        public bool supportRichText { get; set; } = true;
-        public float lineSpacing { get; set; } = 1f;
     }
 
     /// <summary>The UI drop-shadow effect.</summary>
@@ -223,7 +165,6 @@ namespace UnityEngine.UI
     {
         public Color effectColor { get; set; } = new Color(0f, 0f, 0f, 0.5f);
         public Vector2 effectDistance { get; set; } = new Vector2(1f, -1f);
-        public bool useGraphicAlpha { get; set; } = true;
     }
 
     /// <summary>The UI outline effect (not the game's Outline namespace).</summary>
@@ -238,18 +179,9 @@ namespace UnityEngine.UI
             get => _padding;
             set => _padding = value ?? new RectOffset();
         }
-
-        public TextAnchor childAlignment { get; set; } = TextAnchor.UpperLeft;
     }
 
-    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
-    {
-        public float spacing { get; set; }
-    }
-
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+    public class HorizontalLayoutGroup : LayoutGroup { }
 
     public static class LayoutRebuilder
     {
@@ -275,19 +207,8 @@ namespace UnityEngine.UI
     }
 
     [RequireComponent(typeof(Canvas))]
-    public class CanvasScaler : Behaviour
-    {
-        public enum ScaleMode { ConstantPixelSize = 0, ScaleWithScreenSize = 1, ConstantPhysicalSize = 2 }
-
-        public ScaleMode uiScaleMode { get; set; } = ScaleMode.ConstantPixelSize;
-        public float scaleFactor { get; set; } = 1f;
-        public Vector2 referenceResolution { get; set; } = new Vector2(800f, 600f);
-        public float matchWidthOrHeight { get; set; }
-    }
+    public class CanvasScaler : Behaviour { }
 
     [RequireComponent(typeof(Canvas))]
-    public class GraphicRaycaster : Behaviour
-    {
-        public bool ignoreReversedGraphics { get; set; } = true;
-    }
+    public class GraphicRaycaster : Behaviour { }
 }
