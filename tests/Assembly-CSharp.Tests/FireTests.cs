@@ -14,7 +14,6 @@ namespace Tests
     public class FireTests : SceneTest
     {
         private WireBox1 _box;
-        private float _yaw;
 
         private void BuildBox()
         {
@@ -50,10 +49,7 @@ namespace Tests
 
         private void Aim(int wire)
         {
-            float yaw = Mathf.Atan2(0.2f * (wire - 1), 1.475f) * Mathf.Rad2Deg;
-            Host.MoveMouse((yaw - _yaw) * 10f, 0);
-            _yaw = yaw;
-            Step(2);
+            Look(Mathf.Atan2(0.2f * (wire - 1), 1.475f) * Mathf.Rad2Deg);
         }
 
         private void Cut(params int[] wires)

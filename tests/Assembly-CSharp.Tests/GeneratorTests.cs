@@ -15,7 +15,6 @@ namespace Tests
         private readonly GameObject[] _sparks = new GameObject[3];
         private readonly EnigmeGenerateur _generator;
         private readonly GameObject _leverCanvas, _wheelCanvas;
-        private float _yaw;
 
         public GeneratorTests()
         {
@@ -70,12 +69,6 @@ namespace Tests
 
         private static bool Solved => Toolbox.Instance.Get<GameData>().GetPuzzle<GeneratorPuzzle>().completed;
 
-        private void Look(float yaw)
-        {
-            Host.MoveMouse((yaw - _yaw) * 10f, 0);
-            _yaw = yaw;
-            Step(2);
-        }
 
         private void Use(int lever, bool push, float wait = 2.4f)
         {

@@ -45,6 +45,16 @@ namespace Tests
             Step();
         }
 
+        private float _yaw;
+
+        /// <summary>Turns the player with the mouse to that yaw in degrees (10 pixels a degree).</summary>
+        protected void Look(float yaw)
+        {
+            Host.MoveMouse((yaw - _yaw) * 10f, 0);
+            _yaw = yaw;
+            Step(2);
+        }
+
         protected static string[] Posted => AkSoundEngine.PostedNames.ToArray();
     }
 }

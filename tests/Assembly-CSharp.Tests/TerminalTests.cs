@@ -19,7 +19,6 @@ namespace Tests
         private readonly Magnet _reader;
         private readonly CardCheck _check;
         private readonly Door _door;
-        private float _yaw;
 
         public TerminalTests()
         {
@@ -72,9 +71,7 @@ namespace Tests
 
         private void ClickAt(float yaw, float wait = 0)
         {
-            Host.MoveMouse((yaw - _yaw) * 10, 0);
-            _yaw = yaw;
-            Step(2);
+            Look(yaw);
             Click();
             if (wait > 0) Wait(wait);
         }

@@ -14,7 +14,6 @@ namespace Tests
         private readonly WireBox _box;
         private readonly PuzzleButtonDoor _button;
         private readonly Door _door;
-        private float _yaw;
 
         public WiresTests()
         {
@@ -49,12 +48,6 @@ namespace Tests
 
         private static bool Solved => Toolbox.Instance.Get<GameData>().GetPuzzle<WiresPuzzle>().completed;
 
-        private void Look(float yaw)
-        {
-            Host.MoveMouse((yaw - _yaw) * 10f, 0);
-            _yaw = yaw;
-            Step(2);
-        }
 
         private void Aim(int wire) => Look(Mathf.Atan2(0.2f * (wire - 2), 1.475f) * Mathf.Rad2Deg);
 
