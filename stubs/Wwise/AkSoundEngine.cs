@@ -98,19 +98,6 @@ public static class AkSoundEngine
         return 1;
     }
 
-    public static int ExecuteActionOnEvent(string in_pszEventName, AkActionOnEventType in_ActionType, GameObject in_gameObjectID)
-    {
-        if (in_ActionType == AkActionOnEventType.AkActionOnEventType_Stop)
-            foreach (var instance in Playing.Where(i => i.EventName == in_pszEventName && i.GameObject == in_gameObjectID).ToArray())
-                End(instance);
-        return 1;
-    }
-
-    public static void StopPlayingID(uint in_playingID)
-    {
-        foreach (var instance in Playing.Where(i => i.PlayingId == in_playingID).ToArray()) End(instance);
-    }
-
     /// <summary>Host side: the sound of every playing instance of this event comes to its end.</summary>
     public static void EndEvent(string eventName)
     {
@@ -157,10 +144,5 @@ namespace AK.Wwise
         public string Name = "";
 
         public uint Post(GameObject gameObject) => AkSoundEngine.PostEvent(Name, gameObject);
-
-        public uint Post(GameObject gameObject, uint flags, AkCallbackManager.EventCallback callback, object cookie = null)
-            => AkSoundEngine.PostEvent(Name, gameObject, flags, callback, cookie);
-
-        public void Stop(GameObject gameObject) => AkSoundEngine.ExecuteActionOnEvent(Name, AkActionOnEventType.AkActionOnEventType_Stop, gameObject);
     }
 }

@@ -17,7 +17,7 @@ namespace Tests
         private static Text Label(string name, string action = null)
             => Object.FindObjectsOfType<Text>().Single(t => t.name == name + " Text" + (action == null ? "" : " " + action));
 
-        private static void Look(float degreesDown)
+        private static void LookDown(float degreesDown)
         {
             Host.MoveMouse(0, -10 * degreesDown);
             Step(30);
@@ -69,7 +69,7 @@ namespace Tests
             Wait(1.5f);
             Click();
             Assert.False(computer.my_Anim.GetBool("Use"));
-            Look(-2f);
+            LookDown(-2f);
             Click();
             Assert.True(computer.my_Anim.GetBool("Use"));
             Wait(0.5f);
@@ -77,7 +77,7 @@ namespace Tests
             Wait(1f);
             Assert.Equal("Il n'y a rien.", computer.TextScreen.text);
 
-            Look(2f);
+            LookDown(2f);
             Click();
             Assert.Equal(Color.white, computer.lightPc.color);
             Assert.False(computer.my_Anim.GetBool("Use"));
@@ -123,7 +123,7 @@ namespace Tests
             Click();
             Wait(1.2f);
             Assert.Equal(-0.249f, door.transform.localPosition.y, 1);
-            Look(17.3f);
+            LookDown(17.3f);
             Assert.Equal(0f, Label("Panel", "Ouvrir").color.a);
             Assert.Equal(1f, Label("Panel", "Fermer").color.a);
             Click();

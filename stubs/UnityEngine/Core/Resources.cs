@@ -83,7 +83,7 @@ namespace UnityEngine
         private static (int, int) PngSize(string file)
         {
             var header = new byte[24];
-            using (var stream = File.OpenRead(file)) stream.Read(header, 0, header.Length);
+            using (var stream = File.OpenRead(file)) stream.ReadExactly(header);
             int Read(int at) => (header[at] << 24) | (header[at + 1] << 16) | (header[at + 2] << 8) | header[at + 3];
             return (Read(16), Read(20));
         }

@@ -50,24 +50,6 @@ namespace UnityEngine
 
         public Keyframe this[int index] => Keys[index];
 
-        /// <summary>Returns the new key's index, or -1 when a key already sits at that time.</summary>
-        public int AddKey(Keyframe key)
-        {
-            Keyframe[] keysNow = Keys;
-            for (int i = 0; i < keysNow.Length; i++)
-                if (keysNow[i].time == key.time) return -1;
-            var list = new Keyframe[m_Keys.Length + 1];
-            int at = 0;
-            while (at < m_Keys.Length && m_Keys[at].time < key.time) at++;
-            Array.Copy(m_Keys, 0, list, 0, at);
-            list[at] = key;
-            Array.Copy(m_Keys, at, list, at + 1, m_Keys.Length - at);
-            m_Keys = list;
-            return at;
-        }
-
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-
         /// <summary>Clamped before the first and after the last key; Hermite between keys.</summary>
         public float Evaluate(float time)
         {
@@ -91,17 +73,5 @@ namespace UnityEngine
                  + (-2f * s3 + 3f * s2) * k1.value + (s3 - s2) * m1;
         }
 
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            float slope = (valueEnd - valueStart) / (timeEnd - timeStart);
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, slope, slope), new Keyframe(timeEnd, valueEnd, slope, slope));
-        }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-        }
     }
 }

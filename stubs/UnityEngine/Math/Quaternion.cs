@@ -175,21 +175,6 @@ namespace UnityEngine
 
         public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
 
-        public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
-        {
-            Vector3 a = fromDirection.normalized, b = toDirection.normalized;
-            if (a.sqrMagnitude == 0f || b.sqrMagnitude == 0f) return identity;
-            float d = Mathf.Clamp(Vector3.Dot(a, b), -1f, 1f);
-            Vector3 axis = Vector3.Cross(a, b);
-            if (axis.sqrMagnitude < 1e-12f)
-            {
-                if (d > 0f) return identity;
-                axis = Vector3.Cross(a, Math.Abs(a.x) < 0.9f ? Vector3.right : Vector3.up);
-                return AngleAxis(180f, axis);
-            }
-            return AngleAxis((float)Math.Acos(d) * Mathf.Rad2Deg, axis);
-        }
-
         public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
 
         public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
@@ -212,13 +197,6 @@ namespace UnityEngine
             float wa = (float)(Math.Sin((1 - t) * theta) / sin);
             float wb = (float)(Math.Sin(t * theta) / sin);
             return Normalize(new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb));
-        }
-
-        public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-        {
-            float angle = Angle(from, to);
-            if (angle == 0f) return to;
-            return SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
         }
 
         /// <summary>Angle in degrees between two rotations.</summary>

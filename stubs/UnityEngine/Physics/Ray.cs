@@ -17,8 +17,6 @@ namespace UnityEngine
         /// <summary>Always of unit length (zero when set to zero).</summary>
         public Vector3 direction { get => _direction; set => _direction = value.normalized; }
 
-        public Vector3 GetPoint(float distance) => _origin + _direction * distance;
-
         public override string ToString() => $"Origin: {_origin}, Dir: {_direction}";
     }
 

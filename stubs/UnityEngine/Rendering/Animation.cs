@@ -102,14 +102,8 @@ namespace UnityEngine
             _stateTimes[layer] = normalizedTime;
         }
 
-        /// <summary>Host side: the current state's name on a layer, null before any.</summary>
-        public string GetCurrentStateName(int layer = 0) => _stateNames.TryGetValue(layer, out var n) ? n : null;
-
         /// <summary>Host side: whether SetTrigger was called with this name.</summary>
         public bool WasTriggered(string name) => _triggersSet.Contains(name);
-
-        /// <summary>Host side: every trigger set, in order.</summary>
-        public IReadOnlyList<string> triggersSet => _triggersSet;
 
         /// <summary>Host side: every state passed to Play, in order.</summary>
         public IReadOnlyList<string> statesPlayed => _statesPlayed;
@@ -189,7 +183,6 @@ namespace UnityEngine
         public bool isPlaying => _state == State.Playing
                                  || (_state == State.Untouched && playOnAwake && gameObject.activeInHierarchy);
         public bool isEmitting => isPlaying;
-        public bool isStopped => !isPlaying;
 
         public void Play() => Play(true);
 

@@ -56,46 +56,23 @@ namespace UnityEngine.Rendering
         public bool Has<T>() where T : VolumeComponent => Has(typeof(T));
         public bool Has(Type type) => components.Any(c => c != null && c.GetType() == type);
 
-        /// <summary>Adds a new override of type T; with overrides, every parameter's overrideState is set.</summary>
-        public T Add<T>(bool overrides = false) where T : VolumeComponent => (T)Add(typeof(T), overrides);
+        /// <summary>Host side: adds a new override of type T.</summary>
+        public T Add<T>() where T : VolumeComponent => (T)Add(typeof(T));
 
-        public VolumeComponent Add(Type type, bool overrides = false)
+        public VolumeComponent Add(Type type)
         {
             if (Has(type)) throw new InvalidOperationException("Component already exists in the volume");
             var component = (VolumeComponent)ScriptableObject.CreateInstance(type);
             component.name = type.Name;
-            component.SetAllOverridesTo(overrides);
             components.Add(component);
             return component;
         }
-
-        public void Remove<T>() where T : VolumeComponent => components.RemoveAll(c => c != null && c.GetType() == typeof(T));
     }
 
     /// <summary>One override in a volume profile; its VolumeParameter fields are its settings.</summary>
     public class VolumeComponent : ScriptableObject
     {
         public bool active = true;
-
-        public string displayName { get; protected set; } = "";
-
-        public IReadOnlyList<VolumeParameter> parameters
-        {
-            get
-            {
-                var list = new List<VolumeParameter>();
-                for (var t = GetType(); t != null && t != typeof(VolumeComponent); t = t.BaseType)
-                    foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        if (typeof(VolumeParameter).IsAssignableFrom(f.FieldType) && f.GetValue(this) is VolumeParameter p)
-                            list.Add(p);
-                return list;
-            }
-        }
-
-        public void SetAllOverridesTo(bool state)
-        {
-            foreach (var p in parameters) p.overrideState = state;
-        }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -358,9 +335,6 @@ namespace UnityEngine.Rendering.HighDefinition
 
         /// <summary>Host side: the command buffer of the last Render, null before any.</summary>
         public CommandBuffer lastCommandBuffer { get; internal set; }
-
-        /// <summary>Host side: how many times Render was called.</summary>
-        public int renderCount { get; internal set; }
     }
 
     #endregion
@@ -399,9 +373,6 @@ namespace UnityEngine.Rendering.HighDefinition
 
         /// <summary>Host side: the command buffer of the last Execute, null before any.</summary>
         public CommandBuffer lastCommandBuffer { get; internal set; }
-
-        /// <summary>Host side: how many times Execute was called.</summary>
-        public int executeCount { get; internal set; }
 
         internal void HostSetup(ScriptableRenderContext context, CommandBuffer cmd) => Setup(context, cmd);
         internal void HostExecute(ScriptableRenderContext context, CommandBuffer cmd, HDCamera camera, CullingResults culling) => Execute(context, cmd, camera, culling);

@@ -53,7 +53,6 @@ namespace UnityEngine
                     }
                     var cmd = new CommandBuffer { name = pass.name };
                     pass.lastCommandBuffer = cmd;
-                    pass.executeCount++;
                     pass.HostExecute(context, cmd, camera, culling);
                 }
             }
@@ -76,7 +75,6 @@ namespace UnityEngine
                     if (effect is IPostProcessComponent post && !post.IsActive()) continue;
                     var cmd = new CommandBuffer { name = effect.name };
                     effect.lastCommandBuffer = cmd;
-                    effect.renderCount++;
                     effect.Render(cmd, camera, cameraColor, postProcessDestination);
                 }
             }

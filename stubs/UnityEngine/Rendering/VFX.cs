@@ -15,8 +15,6 @@ namespace UnityEngine.VFX
         public void SetFloat(int nameID, float f) => _properties[nameID] = f;
         public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));
         public float GetFloat(int nameID) => _properties.TryGetValue(nameID, out var v) && v is float f ? f : 0f;
-        public bool HasFloat(string name) => HasFloat(Shader.PropertyToID(name));
-        public bool HasFloat(int nameID) => _properties.TryGetValue(nameID, out var v) && v is float;
 
         public void Play()
         {
