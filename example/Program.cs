@@ -54,6 +54,8 @@ namespace Example
                     }
                     else if (word.StartsWith("wait="))
                         wait = float.Parse(word.Substring(5), CultureInfo.InvariantCulture);
+                    else if (word.StartsWith("end="))
+                        AkSoundEngine.EndEvent(word.Substring(4));
                     else if (Enum.TryParse(word, true, out KeyCode key))
                         Host.Press(key);
                     else

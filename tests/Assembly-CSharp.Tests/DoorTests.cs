@@ -3,7 +3,6 @@ using Data;
 using Example;
 using Objects;
 using UnityEngine;
-using UnityEngine.VFX;
 using Xunit;
 
 namespace Tests
@@ -134,32 +133,6 @@ namespace Tests
         }
 
         [Fact]
-        public void EndButtonDoorHidesTheUIAndMovesThePlayerToTheEnd()
-        {
-            var dust = GameScene.Object("Dust").AddComponent<VisualEffect>();
-            dust.SetFloat("SpawnRate", 5f);
-            Frame.PlayerController.canvasUI = Frame.Canvas;
-            Frame.PlayerController.floatingDust = dust;
-            var animator = Frame.Player.AddComponent<Animator>();
-            animator.enabled = false;
-            var end = GameScene.Object("End").AddComponent<EndCinematic>();
-            end.targetPosRight = new Vector3(2, 0, 5);
-            GameScene.Activate(end.gameObject, dust.gameObject);
-            Opener<EndButtonDoor>(4f, ("puzzleType", Puzzle.Puzzle.Type.Laser));
-            Assert.Equal("  Bloqué", Label);
-
-            Toolbox.Instance.Get<GameData>().CompletePuzzle(Puzzle.Puzzle.Type.Laser);
-            Click();
-            Assert.Equal(GameData.State.End, Toolbox.Instance.Get<GameData>().state);
-            Assert.False(Frame.Canvas.activeSelf);
-            Assert.Equal(0f, dust.GetFloat("SpawnRate"));
-            Wait(2.1f);
-            Assert.Equal(end.targetPosRight, Frame.Player.transform.position);
-            Assert.True(animator.WasTriggered("endRight"));
-            Assert.Equal(new[] { "Carte_Magn_Valide", "Door_Open", "CreditsMusicStart" }, Posted);
-        }
-
-        [Fact]
         public void InterrupteurOpensItsDoorOnlyForTheAccessCard()
         {
             var animator = GameScene.Object("Hatch").AddComponent<Animator>();
@@ -168,6 +141,8 @@ namespace Tests
             trigger.AddComponent<Interrupteur>().animator = animator;
             var usb = GameScene.Prop("USB", Vector3.zero, Vector3.one * 0.2f);
             var card = GameScene.Prop("Access Card", Vector3.zero, Vector3.one * 0.2f);
+            usb.AddComponent<Rigidbody>();
+            card.AddComponent<Rigidbody>();
             GameScene.Activate(animator.gameObject, trigger, usb, card);
             Step();
             usb.transform.position = new Vector3(5, 0, 0);

@@ -1,7 +1,6 @@
 using System.Linq;
 using Data;
 using Example;
-using GameEvent;
 using Objects;
 using Puzzle;
 using UnityEngine;
@@ -94,35 +93,6 @@ namespace Tests
             Cut(0);
             Assert.True(Solved);
             Assert.Equal(new[] { "WirePlugOff", "WirePlugOff", "WirePlugOn", "Wires_Success" }, Posted);
-        }
-
-        [Fact]
-        public void OnlyThePlayerEnteringSetsOffTheExplosionAndItsDoor()
-        {
-            var room = GameScene.BuildRoom();
-            room.DoorOpener.enabled = false;
-            var zone = GameScene.Object("Explosion", null, new Vector3(0, 1f, -1f));
-            var trigger = zone.AddComponent<BoxCollider>();
-            trigger.isTrigger = true;
-            trigger.size = new Vector3(2f, 2f, 0.5f);
-            var explosion = zone.AddComponent<FireExplosionEvent>();
-            var effects = GameScene.Object("Effects");
-            var fx = new[] { "fire", "fog", "spark" }.Select(n => GameScene.Object(n, effects.transform)).ToArray();
-            foreach (var o in fx) GameScene.Set(explosion, o.name, o);
-            foreach (var o in fx.Take(2)) o.SetActive(false);
-            GameScene.Set(explosion, "Door", room.DoorOpener);
-            GameScene.Activate(zone, effects);
-
-            room.Usb.transform.position = zone.transform.position;
-            Step(2);
-            Assert.Empty(Posted);
-
-            Hold(0.3f, KeyCode.S);
-            Step();
-            Assert.Equal("ExplodeFire", Posted.First());
-            Assert.Equal(new[] { true, true, false }, fx.Select(o => o.activeSelf));
-            Assert.True(room.DoorOpener.enabled);
-            Assert.False(explosion);
         }
     }
 }

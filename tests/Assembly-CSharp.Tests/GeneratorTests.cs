@@ -30,7 +30,7 @@ namespace Tests
 
                 var pylon = GameScene.Object("Pylon", t, new Vector3(10f + 3f * i, 0, 10f)).transform;
                 lever.pivotPylone = GameScene.Object("Pivot", pylon);
-                GameScene.Prop("Arm", new Vector3(0, 2f, 0), new Vector3(0.1f, 4f, 0.1f), "Default", lever.pivotPylone.transform);
+                GameScene.Prop("Arm", new Vector3(0, 2f, 0), new Vector3(0.1f, 4f, 0.1f), "Default", lever.pivotPylone.transform).AddComponent<Rigidbody>();
                 var socket = GameScene.Object("Socket", pylon, new Vector3(0.695f, 3.9f, 0));
                 var trigger = socket.AddComponent<BoxCollider>();
                 trigger.isTrigger = true;

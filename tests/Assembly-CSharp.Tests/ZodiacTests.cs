@@ -159,6 +159,8 @@ namespace Tests
                 Assert.Equal(Color.green, Sel(slots[i]).selectableData.hoverColor);
                 Assert.Equal(Color.red, _button.selectableData.hoverColor);
                 ClickAt(SlotYaw(i), Low);
+                var seat = slots[i].transform.parent.position - slots[i].transform.forward * 0.8f + slots[i].transform.up * 0.05f;
+                Assert.True(seat == _m.pieces[i].transform.position, $"piece {i} off its seat");
             }
             Assert.Equal(12, _m.nbPiecesPlaced);
             Assert.Equal(11, Posted.Count(n => n == "ClankZodiac"));

@@ -37,6 +37,7 @@ namespace Tests
         private static GameObject Crate(Vector3 position)
         {
             var crate = GameScene.Prop("Crate", position, Vector3.one);
+            crate.AddComponent<Rigidbody>();
             GameScene.Activate(crate);
             return crate;
         }

@@ -72,35 +72,11 @@ namespace UnityEngine
             return co;
         }
 
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-
-        public Coroutine StartCoroutine(string methodName, object value)
+        public Coroutine StartCoroutine(string methodName)
         {
-            var method = Engine.FindMethod(GetType(), methodName, value == null ? 0 : 1);
+            var method = Engine.FindMethod(GetType(), methodName, 0);
             if (method == null) throw new MissingMethodException(GetType().Name, methodName);
-            var routine = (IEnumerator)method.Invoke(this, value == null ? null : new[] { value });
-            var co = StartCoroutine(routine);
-            if (co != null) co.methodName = methodName;
-            return co;
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine == null) return;
-            routine.Stop();
-            coroutines.Remove(routine);
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var co in coroutines.ToArray())
-                if (co.Root == routine) StopCoroutine(co);
-        }
-
-        public void StopCoroutine(string methodName)
-        {
-            foreach (var co in coroutines.ToArray())
-                if (co.methodName == methodName) StopCoroutine(co);
+            return StartCoroutine((IEnumerator)method.Invoke(this, null));
         }
 
         public void StopAllCoroutines()
@@ -108,12 +84,6 @@ namespace UnityEngine
             foreach (var co in coroutines.ToArray()) co.Stop();
             coroutines.Clear();
         }
-
-        public void Invoke(string methodName, float time) => Engine.ScheduleInvoke(this, methodName, time);
-
-        public void CancelInvoke() => Engine.CancelInvoke(this, null);
-
-        public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
     }
 
     public class YieldInstruction { }
@@ -134,18 +104,16 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
-        internal readonly IEnumerator Root;
-        internal string methodName;
         private readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
         private object _waiting;
         private double _resumeAt;
         private int _waitFrame;
+        private readonly List<Coroutine> _waiters = new List<Coroutine>();
         public bool Finished { get; private set; }
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            Root = routine;
             _stack.Push(routine);
         }
 
@@ -156,15 +124,14 @@ namespace UnityEngine
         }
 
         /// <summary>True when whatever it waits on lets it go on this frame.</summary>
-        internal bool Ready(bool endOfFrame)
+        internal bool Ready()
         {
             switch (_waiting)
             {
-                case null: return !endOfFrame && Time.frameCount > _waitFrame;
-                case WaitForSeconds _: return !endOfFrame && Time.timeAsDouble + 1e-6 >= _resumeAt;
-                case Coroutine c: return !endOfFrame && c.Finished;
-                case AsyncOperation op: return !endOfFrame && op.isDone;
-                default: return !endOfFrame && Time.frameCount > _waitFrame;
+                case WaitForSeconds _: return Time.timeAsDouble + 1e-6 >= _resumeAt;
+                case Coroutine c: return c.Finished;
+                case AsyncOperation op: return op.isDone;
+                default: return Time.frameCount > _waitFrame;
             }
         }
 
@@ -191,9 +158,17 @@ namespace UnityEngine
                 _waiting = current;
                 _waitFrame = Time.frameCount;
                 if (current is WaitForSeconds w) _resumeAt = Time.timeAsDouble + w.seconds;
+                if (current is Coroutine inner && !inner.Finished) inner._waiters.Add(this);
                 return;
             }
             Finished = true;
+            // Those waiting on this one go on in the same frame, as in Unity.
+            foreach (var waiter in _waiters)
+                if (!waiter.Finished && ReferenceEquals(waiter._waiting, this) && waiter.owner.gameObject.activeInHierarchy)
+                {
+                    waiter.Advance();
+                    if (waiter.Finished) waiter.owner.coroutines.Remove(waiter);
+                }
         }
     }
 }

@@ -14,7 +14,6 @@ namespace UnityEngine
         private static readonly HashSet<Component> Awoken = new HashSet<Component>();
         private static readonly HashSet<Component> Started = new HashSet<Component>();
         private static readonly List<(Object obj, double at)> PendingDestroys = new List<(Object, double)>();
-        private static readonly List<(MonoBehaviour target, string method, double at)> PendingInvokes = new List<(MonoBehaviour, string, double)>();
 
         internal static void Register(GameObject go) => GameObjects.Add(go);
 
@@ -27,7 +26,6 @@ namespace UnityEngine
             Awoken.Clear();
             Started.Clear();
             PendingDestroys.Clear();
-            PendingInvokes.Clear();
             MethodCache.Clear();
         }
 
@@ -148,7 +146,7 @@ namespace UnityEngine
                 if (Runs(c) && Started.Contains(c)) Invoke((MonoBehaviour)c, name);
         }
 
-        internal static void RunCoroutines(bool endOfFrame)
+        internal static void RunCoroutines()
         {
             foreach (var c in Components.ToArray())
             {
@@ -156,28 +154,12 @@ namespace UnityEngine
                 foreach (var co in mb.coroutines.ToArray())
                 {
                     if (co.Finished) { mb.coroutines.Remove(co); continue; }
-                    if (!mb.gameObject.activeInHierarchy || !co.Ready(endOfFrame)) continue;
+                    if (!mb.gameObject.activeInHierarchy || !co.Ready()) continue;
                     co.Advance();
                     if (co.Finished) mb.coroutines.Remove(co);
                 }
             }
         }
-
-        internal static void RunInvokes()
-        {
-            foreach (var item in PendingInvokes.ToArray())
-            {
-                if (Time.timeAsDouble + 1e-6 < item.at) continue;
-                PendingInvokes.Remove(item);
-                if (item.target && item.target.isActiveAndEnabled) Invoke(item.target, item.method);
-            }
-        }
-
-        internal static void ScheduleInvoke(MonoBehaviour target, string method, float time)
-            => PendingInvokes.Add((target, method, Time.timeAsDouble + time));
-
-        internal static void CancelInvoke(MonoBehaviour target, string method)
-            => PendingInvokes.RemoveAll(i => i.target == target && (method == null || i.method == method));
 
         #endregion
 
@@ -229,7 +211,6 @@ namespace UnityEngine
             if (c is MonoBehaviour mb)
             {
                 mb.StopAllCoroutines();
-                CancelInvoke(mb, null);
                 if (Awoken.Contains(c))
                 {
                     if (active && mb.enabled) Invoke(mb, "OnDisable");

@@ -23,12 +23,10 @@ namespace UnityEngine
             Engine.RunStarts();
             Physics.StepTriggers();
             Engine.RunMessage("Update");
-            Engine.RunInvokes();
-            Engine.RunCoroutines(false);
+            Engine.RunCoroutines();
             Engine.RunMessage("LateUpdate");
             Camera.StepVisibility();
             RenderHost.RenderStep();
-            Engine.RunCoroutines(true);
             FrameEnded?.Invoke();
             Engine.RunDestroys();
             SceneManagement.SceneManager.RunPendingLoad();

@@ -101,7 +101,8 @@ namespace UnityEngine
         /// Once a frame, before Update: OnTriggerEnter(other) to both sides of each pair that began to
         /// overlap, OnTriggerExit(other) to both sides of each pair that stopped (moved apart, or one
         /// side disabled, deactivated or destroyed). A side whose object is destroyed or inactive gets
-        /// nothing. Colliders on the same object or the same Rigidbody don't trigger each other.
+        /// nothing. A pair where neither side has a Rigidbody gets nothing, nor do colliders on the same
+        /// object or the same Rigidbody.
         /// </summary>
         internal static void StepTriggers()
         {
@@ -123,6 +124,7 @@ namespace UnityEngine
                 {
                     Collider a = colliders[i], b = colliders[j];
                     if (!a.isTrigger && !b.isTrigger) continue;
+                    if (!bodies[i] && !bodies[j]) continue;
                     if (ReferenceEquals(a.gameObject, b.gameObject)) continue;
                     if (bodies[i] && ReferenceEquals(bodies[i], bodies[j])) continue;
                     if (!OrientedBox.Overlap(boxes[i], boxes[j])) continue;
