@@ -91,6 +91,7 @@ namespace Data
 
         public IEnumerator StartMenuCoroutine()
         {
+            Destroy(Singleton<Toolbox>.Instance.gameObject);
             yield return SceneManager.LoadSceneAsync("MenuScene");
         }
 

@@ -33,6 +33,7 @@ namespace Tests
             flicker.minIntensity = 2f;
             flicker.maxIntensity = 3f;
             flicker.speed = 5f;
+            flicker.GetComponent<Light>().intensity = 2.5f;
             var keys = GameScene.Object("Keys", null, new Vector3(0, 0.8f, 1.5f));
             keys.AddComponent<GlowingKeyController>();
             var animators = new[] { 0, 1, 2 }.Select(i => GameScene.Object("Key " + i, keys.transform).AddComponent<Animator>()).ToArray();
@@ -40,9 +41,8 @@ namespace Tests
             GameScene.Set(fade, "duration", 2f);
             GameScene.Activate(keys);
 
-            Wait(0.45f);
+            var intensities = Enumerable.Range(0, 87).Select(_ => { Step(); return flicker.GetComponent<Light>().intensity; }).ToArray();
             Assert.All(animators, a => Assert.True(a.GetBool("Shown")));
-            var intensities = Enumerable.Range(0, 60).Select(_ => { Step(); return flicker.GetComponent<Light>().intensity; }).ToArray();
             Assert.All(intensities, i => Assert.InRange(i, 2f, 3f));
             Assert.True(intensities.Max() - intensities.Min() > 0.2f);
             Assert.InRange(fade.GetComponent<Image>().color.a, 0.25f, 0.3f);

@@ -43,14 +43,17 @@ namespace Tests
                 GameScene.Object("Label", Frame.Canvas.transform).AddComponent<Text>();
             var usb = Item<USB>("USB");
             int id = usb.gameObject.GetInstanceID();
+            Click(KeyCode.F);
             Click();
             Wait(0.5f);
             Assert.True(label.enabled);
+            Assert.False(Frame.Flashlight.activeSelf);
 
             Click(KeyCode.Mouse1);
             Assert.Equal("Objet_Take", Posted[^1]);
             Assert.Null(Toolbox.Instance.Get<PlayerData>().CurrentObservable);
             Assert.False(label.enabled);
+            Assert.True(Frame.Flashlight.activeSelf);
             Assert.InRange(usb.transform.position.y, 0.31f, 0.79f);
             Assert.False(Inventory.CheckItem("USB"));
             Wait(0.2f);

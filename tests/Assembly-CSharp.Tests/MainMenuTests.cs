@@ -16,19 +16,27 @@ namespace Tests
 
         public MainMenuTests() : base(false)
         {
-            var root = GameScene.Object("Main Menu");
-            _animation = root.AddComponent<Animation>();
-            _menu = root.AddComponent<MainMenuBehavior>();
-            _menu.fadeOutPanel = GameScene.Object("Panel", root.transform).AddComponent<Image>();
-            _menu.fadeOutOnPlayGroup = GameScene.Object("Play", root.transform).AddComponent<CanvasGroup>();
-            _menu.loadingGroup = GameScene.Object("Loading", root.transform).AddComponent<CanvasGroup>();
-            _menu.loadingGroup.alpha = 0;
-            _menu.depthOfFieldVolume = root.AddComponent<Volume>();
-            _menu.valvoRaLogoSprite = GameScene.Object("ValvoRa", root.transform).AddComponent<SpriteRenderer>();
-            _menu.dranerelLogoSprite = GameScene.Object("Dranerel", root.transform).AddComponent<SpriteRenderer>();
-            _menu.doors = GameScene.Object("Doors", root.transform).AddComponent<Animation>();
-            GameScene.Activate(root);
+            _menu = BuildMenu();
+            _animation = _menu.GetComponent<Animation>();
             Step();
+        }
+
+        /// <summary>The menu scene, as it loads.</summary>
+        internal static MainMenuBehavior BuildMenu()
+        {
+            var root = GameScene.Object("Main Menu");
+            root.AddComponent<Animation>();
+            var menu = root.AddComponent<MainMenuBehavior>();
+            menu.fadeOutPanel = GameScene.Object("Panel", root.transform).AddComponent<Image>();
+            menu.fadeOutOnPlayGroup = GameScene.Object("Play", root.transform).AddComponent<CanvasGroup>();
+            menu.loadingGroup = GameScene.Object("Loading", root.transform).AddComponent<CanvasGroup>();
+            menu.loadingGroup.alpha = 0;
+            menu.depthOfFieldVolume = root.AddComponent<Volume>();
+            menu.valvoRaLogoSprite = GameScene.Object("ValvoRa", root.transform).AddComponent<SpriteRenderer>();
+            menu.dranerelLogoSprite = GameScene.Object("Dranerel", root.transform).AddComponent<SpriteRenderer>();
+            menu.doors = GameScene.Object("Doors", root.transform).AddComponent<Animation>();
+            GameScene.Activate(root);
+            return menu;
         }
 
         [Fact]

@@ -128,6 +128,7 @@ namespace Tests
             Assert.Equal("│          OK          │", rows[12].Substring(8, 24));
             ClickAt(Mid, 6f);
             Assert.Contains("EnigmeComputerOk", Posted);
+            Assert.Equal(3, _screen.buttonParent.childCount);
             Assert.Equal("Merci d'entrer votre", Rows[3].Substring(4, 20));
 
             for (int i = 0; i < 14; i++) ClickAt(Left);
@@ -154,6 +155,8 @@ namespace Tests
             Assert.Equal(Line(35, "╔╗", '═'), rows[10].Substring(2, 35));
             Assert.Equal(Line(35, "╚╝", '═'), rows[17].Substring(2, 35));
             Assert.Equal("Encodage : Prêt", rows[12].Substring(4, 15));
+            Assert.Equal(1, _screen.buttonParent.childCount);
+            Assert.DoesNotContain(Debug.Messages, m => m.StartsWith("Error"));
             ClickAt(Mid, 1f);
             Assert.Equal("EnigmeComputerLoading", Posted.Last());
             Assert.Equal("En cours...", Rows[12].Substring(15, 11));

@@ -47,9 +47,8 @@ namespace Puzzles.Computer
 		{
 			float time = 1;
 
-			// Runs one more frame at time 0 after scale reaches zero before the object is
-			// destroyed.
-			while (time >= 0)
+			// Ends once the scale reaches zero, then the object is destroyed.
+			while (time > 0)
 			{
 				time -= Time.deltaTime;
 				time = Mathf.Max(time, 0);

@@ -182,6 +182,7 @@ namespace Puzzles.Computer
         private void ClearButtons()
         {
             foreach (var button in _buttons) button.Despawn();
+            _buttons.Clear();
         }
 
         /// <summary>

@@ -30,6 +30,7 @@ namespace Spaceship.Props
             // Clearing the current observable first lets other objects start being observed while
             // this one animates away.
             playerData.CurrentObservable = null;
+            playerData.ReactiveFlashLightAfterObserving();
             itemData.takeSound.Post(gameObject);
             StartCoroutine(nameof(TakeAnimation));
         }

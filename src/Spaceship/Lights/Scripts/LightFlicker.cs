@@ -22,7 +22,7 @@ namespace Spaceship.Lights.Scripts
         void Start()
         {
             _light = GetComponent<Light>();
-            _lastIntensity = _light.intensity;
+            _lastIntensity = _targetIntensity = _light.intensity;
         }
 
         void Update()
