@@ -20,11 +20,6 @@ namespace UnityEngine
 
         public GameObject(string name) : this(name, false) { }
 
-        public GameObject(string name, params Type[] components) : this(name, false)
-        {
-            foreach (var type in components) AddComponent(type);
-        }
-
         internal GameObject(string name, bool hold)
         {
             this.name = name;
@@ -132,15 +127,7 @@ namespace UnityEngine
             return component != null;
         }
 
-        public bool TryGetComponent(Type type, out Component component)
-        {
-            component = GetComponent(type);
-            return component != null;
-        }
-
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray();
-
-        public Component[] GetComponents(Type type) => components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 

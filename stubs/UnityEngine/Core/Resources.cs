@@ -52,17 +52,14 @@ namespace UnityEngine
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 
-        public static Object Load(string path) => Load(path, typeof(Object));
-
         public static Object Load(string path, Type type)
         {
             if (Cache.TryGetValue((path, type), out var cached) && cached) return cached;
             var file = FindFile(path);
             if (file == null) return null;
             Object result = null;
-            var ext = Path.GetExtension(file).ToLowerInvariant();
             string name = Path.GetFileNameWithoutExtension(file);
-            if (type == typeof(TextAsset) || (type == typeof(Object) && (ext == ".txt" || ext == ".json" || ext == ".bytes")))
+            if (type == typeof(TextAsset))
                 result = new TextAsset(File.ReadAllText(file));
             else if (typeof(ScriptableObject).IsAssignableFrom(type))
                 result = LoadScriptable(file, type);
@@ -92,8 +89,6 @@ namespace UnityEngine
         private static ScriptableObject LoadScriptable(string file, Type type)
         {
             using var doc = JsonDocument.Parse(File.ReadAllText(file));
-            if (type == typeof(ScriptableObject) && doc.RootElement.TryGetProperty("type", out var typeName))
-                type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName.GetString())).FirstOrDefault(t => t != null) ?? type;
             var so = ScriptableObject.CreateInstance(type);
             foreach (var prop in doc.RootElement.EnumerateObject())
             {
@@ -106,9 +101,6 @@ namespace UnityEngine
         private static object ReadValue(JsonElement e, Type type)
         {
             if (type == typeof(float)) return e.GetSingle();
-            if (type == typeof(int)) return e.GetInt32();
-            if (type == typeof(bool)) return e.GetBoolean();
-            if (type == typeof(string)) return e.GetString();
             if (type == typeof(AnimationCurve))
                 return new AnimationCurve(e.GetProperty("keys").EnumerateArray().Select(k => new Keyframe(
                     k.GetProperty("time").GetSingle(), k.GetProperty("value").GetSingle(),

@@ -26,16 +26,12 @@ namespace UnityEngine.SceneManagement
         /// <summary>Completes at the end of this frame, as Unity's does on the next.</summary>
         public static void LoadScene(string sceneName) => LoadSceneAsync(sceneName);
 
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadSceneAsync(sceneName);
-
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             _pending = sceneName;
             _pendingOperation = new AsyncOperation();
             return _pendingOperation;
         }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => LoadSceneAsync(sceneName);
 
         internal static void RunPendingLoad()
         {

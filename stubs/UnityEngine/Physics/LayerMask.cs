@@ -3,13 +3,6 @@ namespace UnityEngine
 {
     public struct LayerMask
     {
-        private int _mask;
-
-        public int value { get => _mask; set => _mask = value; }
-
-        public static implicit operator int(LayerMask mask) => mask._mask;
-        public static implicit operator LayerMask(int mask) => new LayerMask { _mask = mask };
-
         /// <summary>The mask of the named layers; unknown names add nothing.</summary>
         public static int GetMask(params string[] layerNames)
         {

@@ -17,11 +17,8 @@ namespace UnityEngine
 
         private readonly Dictionary<int, object> _parameters = new Dictionary<int, object>();
         private readonly Dictionary<int, string> _stateNames = new Dictionary<int, string>();
-        private readonly Dictionary<int, float> _stateTimes = new Dictionary<int, float>();
         private readonly List<string> _triggersSet = new List<string>();
         private readonly List<string> _statesPlayed = new List<string>();
-
-        public float speed { get; set; } = 1f;
 
         /// <summary>A stable hash of a name (FNV-1a), the same for the same name.</summary>
         public static int StringToHash(string name)
@@ -59,7 +56,6 @@ namespace UnityEngine
         public float GetFloat(int id) => _parameters.TryGetValue(id, out var v) && v is float f ? f : 0f;
 
 
-        public void SetTrigger(string name) => SetTrigger(StringToHash(name));
         public void SetTrigger(int id)
         {
             _parameters[id] = true;
@@ -76,19 +72,14 @@ namespace UnityEngine
             if (stateName == null) return;
             int index = layer < 0 ? 0 : layer;
             _stateNames[index] = stateName;
-            _stateTimes[index] = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
             _statesPlayed.Add(stateName);
         }
-
-        public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
-            => Play(NameOf(stateNameHash), layer, normalizedTime);
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             _stateNames.TryGetValue(layerIndex, out var state);
-            _stateTimes.TryGetValue(layerIndex, out var time);
             string layerName = layerIndex == 0 ? BaseLayerName : "Layer " + layerIndex;
-            return new AnimatorStateInfo(state, layerName, time, speed);
+            return new AnimatorStateInfo(state, layerName);
         }
 
         #endregion
@@ -96,10 +87,9 @@ namespace UnityEngine
         #region Host side (the test standing for the animator controller)
 
         /// <summary>Host side: moves layer <paramref name="layer"/> to the named state.</summary>
-        public void SetCurrentState(string name, int layer = 0, float normalizedTime = 0f)
+        public void SetCurrentState(string name, int layer = 0)
         {
             _stateNames[layer] = name;
-            _stateTimes[layer] = normalizedTime;
         }
 
         /// <summary>Host side: whether SetTrigger was called with this name.</summary>
@@ -116,12 +106,10 @@ namespace UnityEngine
         private readonly string _name;
         private readonly string _layerName;
 
-        internal AnimatorStateInfo(string name, string layerName, float normalizedTime, float speed)
+        internal AnimatorStateInfo(string name, string layerName)
         {
             _name = name;
             _layerName = layerName;
-            this.normalizedTime = normalizedTime;
-            this.speed = speed;
         }
 
         /// <summary>True for the state's name, or its "Layer.State" path.</summary>
@@ -130,10 +118,6 @@ namespace UnityEngine
             if (_name == null || name == null) return false;
             return name == _name || name == _layerName + "." + _name;
         }
-
-        public float normalizedTime { get; }
-        public float speed { get; }
-        public float length => 1f;
     }
 
     /// <summary>The legacy Animation component: Play is kept as state.</summary>
@@ -153,13 +137,6 @@ namespace UnityEngine
             _played.Add(_current);
             isPlaying = true;
             return true;
-        }
-
-
-        public void Stop()
-        {
-            isPlaying = false;
-            _current = null;
         }
 
         /// <summary>Host side: how many times Play was called.</summary>
@@ -184,8 +161,6 @@ namespace UnityEngine
                                  || (_state == State.Untouched && playOnAwake && gameObject.activeInHierarchy);
         public bool isEmitting => isPlaying;
 
-        public void Play() => Play(true);
-
         public void Play(bool withChildren)
         {
             foreach (var system in Systems(withChildren))
@@ -195,16 +170,12 @@ namespace UnityEngine
             }
         }
 
-        public void Stop() => Stop(true, ParticleSystemStopBehavior.StopEmitting);
-        public void Stop(bool withChildren) => Stop(withChildren, ParticleSystemStopBehavior.StopEmitting);
-
         public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior)
         {
             foreach (var system in Systems(withChildren))
             {
                 system._state = State.Stopped;
                 system.lastStopBehavior = stopBehavior;
-                system.stopCount++;
             }
         }
 
@@ -213,9 +184,6 @@ namespace UnityEngine
 
         /// <summary>Host side: Play calls that reached this system (directly or from a parent).</summary>
         public int playCount { get; private set; }
-
-        /// <summary>Host side: Stop calls that reached this system (directly or from a parent).</summary>
-        public int stopCount { get; private set; }
 
         /// <summary>Host side: the behaviour of the last Stop.</summary>
         public ParticleSystemStopBehavior lastStopBehavior { get; private set; }

@@ -53,15 +53,12 @@ namespace UnityEngine.Rendering
             return false;
         }
 
-        public bool Has<T>() where T : VolumeComponent => Has(typeof(T));
-        public bool Has(Type type) => components.Any(c => c != null && c.GetType() == type);
-
         /// <summary>Host side: adds a new override of type T.</summary>
         public T Add<T>() where T : VolumeComponent => (T)Add(typeof(T));
 
         public VolumeComponent Add(Type type)
         {
-            if (Has(type)) throw new InvalidOperationException("Component already exists in the volume");
+            if (components.Any(c => c != null && c.GetType() == type)) throw new InvalidOperationException("Component already exists in the volume");
             var component = (VolumeComponent)ScriptableObject.CreateInstance(type);
             component.name = type.Name;
             components.Add(component);
@@ -124,8 +121,6 @@ namespace UnityEngine.Rendering
         }
 
         public override string ToString() => $"{value} ({overrideState})";
-
-        public static implicit operator T(VolumeParameter<T> prop) => prop.m_Value;
     }
 
     [Serializable]
@@ -152,40 +147,9 @@ namespace UnityEngine.Rendering
     }
 
     [Serializable]
-    public class ClampedFloatParameter : FloatParameter
-    {
-        public float min;
-        public float max;
-
-        public ClampedFloatParameter(float value, float min, float max, bool overrideState = false) : base(value, overrideState)
-        {
-            this.min = min;
-            this.max = max;
-        }
-
-        public override float value
-        {
-            get => m_Value;
-            set => m_Value = Mathf.Clamp(value, min, max);
-        }
-    }
-
-    [Serializable]
-    public class IntParameter : VolumeParameter<int>
-    {
-        public IntParameter(int value, bool overrideState = false) : base(value, overrideState) { }
-    }
-
-    [Serializable]
     public class BoolParameter : VolumeParameter<bool>
     {
         public BoolParameter(bool value, bool overrideState = false) : base(value, overrideState) { }
-    }
-
-    [Serializable]
-    public class ColorParameter : VolumeParameter<Color>
-    {
-        public ColorParameter(Color value, bool overrideState = false) : base(value, overrideState) { }
     }
 
     [Serializable]
@@ -202,7 +166,7 @@ namespace UnityEngine.Rendering
     /// Records its draws instead of drawing: <see cref="draws"/> lists each call with its renderer or
     /// target, material and submesh index.
     /// </summary>
-    public class CommandBuffer : IDisposable
+    public class CommandBuffer
     {
         public CommandBuffer() { }
 
@@ -221,11 +185,7 @@ namespace UnityEngine.Rendering
         internal void RecordFullScreen(Material material, RTHandle destination, int shaderPass)
             => draws.Add(new RecordedDraw(RecordedDraw.Kind.FullScreen, null, material, 0, shaderPass, destination));
 
-        public void Clear() => draws.Clear();
-
         public void Release() => draws.Clear();
-
-        public void Dispose() => Release();
     }
 
     /// <summary>Host side: one draw recorded by a CommandBuffer.</summary>
@@ -340,18 +300,6 @@ namespace UnityEngine.Rendering.HighDefinition
     #endregion
 
     #region Custom passes
-
-    public enum CustomPassInjectionPoint
-    {
-        BeforeRendering = 0,
-        AfterOpaqueDepthAndNormal = 5,
-        AfterOpaqueColor = 7,
-        BeforeSkyRendering = 6,
-        BeforePreRefraction = 4,
-        BeforeTransparent = 1,
-        BeforePostProcess = 2,
-        AfterPostProcess = 3,
-    }
 
     /// <summary>
     /// A pass run by a CustomPassVolume. The host's render step calls Setup the first time, then

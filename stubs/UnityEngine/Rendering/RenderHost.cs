@@ -98,7 +98,6 @@ namespace UnityEngine
             _cameraColor = null;
             _postProcessDestination = null;
             Gizmos.Reset();
-            LayoutRebuilder.Reset();
             Graphic.ResetDefaults();
         }
     }

@@ -4,12 +4,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3, Rectangle = 3, Disc = 4 }
-
     /// <summary>A light: its settings are kept so scripts and tests can read them.</summary>
     public class Light : Behaviour
     {
-        public LightType type { get; set; } = LightType.Point;
         public Color color { get; set; } = Color.white;
         public float intensity { get; set; } = 1f;
         public float range { get; set; } = 10f;
@@ -61,23 +58,6 @@ namespace UnityEngine
             {
                 sharedMaterial = value;
                 if (value is object && value.instanceOwner == null) value.instanceOwner = this;
-            }
-        }
-
-        public Material[] materials
-        {
-            get
-            {
-                if (_sharedMaterials.Length == 0) _sharedMaterials = new Material[1];
-                var result = new Material[_sharedMaterials.Length];
-                for (int i = 0; i < result.Length; i++) result[i] = OwnSlot(i);
-                return result;
-            }
-            set
-            {
-                sharedMaterials = value;
-                foreach (var m in _sharedMaterials)
-                    if (m is object && m.instanceOwner == null) m.instanceOwner = this;
             }
         }
 
@@ -193,7 +173,6 @@ namespace UnityEngine
     public class Material : Object
     {
         private static readonly int ColorId = Shader.PropertyToID("_Color");
-        private static readonly int MainTexId = Shader.PropertyToID("_MainTex");
 
         private readonly Dictionary<int, object> _properties = new Dictionary<int, object>();
 
@@ -220,12 +199,6 @@ namespace UnityEngine
         {
             get => GetColor(ColorId);
             set => SetColor(ColorId, value);
-        }
-
-        public Texture mainTexture
-        {
-            get => GetTexture(MainTexId);
-            set => SetTexture(MainTexId, value);
         }
 
         public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);

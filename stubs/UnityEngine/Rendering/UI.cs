@@ -185,24 +185,10 @@ namespace UnityEngine.UI
 
     public static class LayoutRebuilder
     {
-        /// <summary>Host side: how many forced rebuilds were asked for since the last reset.</summary>
-        public static int rebuildCount { get; private set; }
-
-        /// <summary>Host side: the last rectangle a rebuild was forced on.</summary>
-        public static RectTransform lastRebuilt { get; private set; }
-
-        /// <summary>Nothing is laid out; the call is counted.</summary>
+        /// <summary>Nothing is laid out.</summary>
         public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot)
         {
             if (layoutRoot == null) throw new ArgumentNullException(nameof(layoutRoot));
-            rebuildCount++;
-            lastRebuilt = layoutRoot;
-        }
-
-        internal static void Reset()
-        {
-            rebuildCount = 0;
-            lastRebuilt = null;
         }
     }
 

@@ -16,25 +16,12 @@ namespace UnityEngine.VFX
         public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));
         public float GetFloat(int nameID) => _properties.TryGetValue(nameID, out var v) && v is float f ? f : 0f;
 
-        public void Play()
-        {
-            isPlaying = true;
-            playCount++;
-        }
-
         public void Stop()
         {
             isPlaying = false;
-            stopCount++;
         }
 
-        /// <summary>Host side: true from the start and after Play, false after Stop.</summary>
+        /// <summary>Host side: true from the start, false after Stop.</summary>
         public bool isPlaying { get; private set; } = true;
-
-        /// <summary>Host side: how many times Play was called.</summary>
-        public int playCount { get; private set; }
-
-        /// <summary>Host side: how many times Stop was called.</summary>
-        public int stopCount { get; private set; }
     }
 }
