@@ -77,9 +77,8 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (t != null && !t.IsAbstract && GetComponent(t) == null)
-                        AddComponent(t);
+                if (req.m_Type0 != null && !req.m_Type0.IsAbstract && GetComponent(req.m_Type0) == null)
+                    AddComponent(req.m_Type0);
 
             if (type == typeof(RectTransform) || type == typeof(Transform))
             {

@@ -124,7 +124,6 @@ namespace UnityEngine
     public class Animation : Behaviour
     {
         private readonly List<string> _played = new List<string>();
-        private string _current;
 
         public bool isPlaying { get; private set; }
 
@@ -133,8 +132,7 @@ namespace UnityEngine
 
         public bool Play(string animation)
         {
-            _current = animation ?? "";
-            _played.Add(_current);
+            _played.Add(animation ?? "");
             isPlaying = true;
             return true;
         }

@@ -184,8 +184,6 @@ namespace UnityEngine.Rendering
 
         internal void RecordFullScreen(Material material, RTHandle destination, int shaderPass)
             => draws.Add(new RecordedDraw(RecordedDraw.Kind.FullScreen, null, material, 0, shaderPass, destination));
-
-        public void Release() => draws.Clear();
     }
 
     /// <summary>Host side: one draw recorded by a CommandBuffer.</summary>
