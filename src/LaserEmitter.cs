@@ -48,8 +48,9 @@ public class LaserEmitter : MonoBehaviour
         int i = 0;
         for (; i < maxReflectionCount; i++)
         {
-            Vector3 start = _position;
-            // After a hit, start holds the hit point and end the reflected direction.
+            Vector3 start = _position + _direction;
+            // After a hit, start holds the hit point and end the reflected direction; on a miss,
+            // start lies one unit along the ray, so the segment still points along it.
             Vector3 end = _direction;
             // Visual length used when the ray hits nothing.
             float hitDistance = 15f;

@@ -46,7 +46,7 @@ public class LaserReceiver : MonoBehaviour
         if (complete)
             _material.SetColor("_EmissiveColor", new Color(0, 100, 0, 255));
         else
-            _material.SetColor("_Emission", new Color(200, 0, 0, 255));
+            _material.SetColor("_EmissiveColor", new Color(200, 0, 0, 255));
     }
 
     /// <summary>

@@ -43,7 +43,7 @@ public class LaserReflex : MonoBehaviour
         {
             transform.position = position;
             transform.rotation = rotation;
-            rigidbody.velocity = Vector3.zero;
+            if (rigidbody != null) rigidbody.velocity = Vector3.zero;
         }
     }
 

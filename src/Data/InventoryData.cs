@@ -31,9 +31,9 @@ namespace Data
                 canvasInventory = GameObject.Find("@Canvas")?.transform.GetChild(1).gameObject;
 
             if (Input.GetKeyDown(KeyCode.Tab))
-                canvasInventory.SetActive(true);
+                canvasInventory?.SetActive(true);
             else if (Input.GetKeyUp(KeyCode.Tab))
-                canvasInventory.SetActive(false);
+                canvasInventory?.SetActive(false);
         }
 
         /// <summary>
@@ -84,6 +84,10 @@ namespace Data
                 {
                     listItems.RemoveAt(i);
                     Destroy(canvasInventory.transform.GetChild(i).gameObject); ;
+                    // The icons after it, one child further on until the end of the frame, move up a
+                    // slot so the next AddItem lands on a free one.
+                    for (int j = i; j < listItems.Count; j++)
+                        canvasInventory.transform.GetChild(j + 1).GetComponent<RectTransform>().anchoredPosition = new Vector3(-160 * (j % 2) - 15, -160 * (j / 2) - 15, 0);
                     // Pushes the index past the end to stop the loop after one removal.
                     i = listItems.Count;
                 }

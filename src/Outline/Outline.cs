@@ -63,5 +63,11 @@ namespace Outline
         {
             OutlineEffect.RemoveOutline(this);
         }
+
+        // The material made at runtime goes with the outline.
+        private void OnDestroy()
+        {
+            if (_material != null) Destroy(_material);
+        }
     }
 }

@@ -25,7 +25,7 @@ namespace Outline
                 if (outline.TryGetComponent(out MeshFilter meshFilter))
                 {
                     // Renderers without a MeshFilter, such as skinned meshes, draw only submesh 0.
-                    submeshCount = meshFilter.mesh.subMeshCount;
+                    submeshCount = meshFilter.sharedMesh.subMeshCount;
                 }
 
                 for (int i = 0; i < submeshCount; i++)

@@ -82,9 +82,8 @@ namespace Temporary
 
             foreach (var magnetizable in array)
             {
-                // Every object in range calls Grab, so with several in range the last one scanned
-                // stays held.
-                if (Vector3.Distance(magnetizable.transform.position, transform.position) < minDistance)
+                // Only the first object scanned in range is grabbed; the magnet holds a single one.
+                if (!GrabbedObject && Vector3.Distance(magnetizable.transform.position, transform.position) < minDistance)
                     Grab(magnetizable);
             }
         }

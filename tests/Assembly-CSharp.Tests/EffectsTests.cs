@@ -72,7 +72,9 @@ namespace Tests
             Outlined("Hidden", 1).alpha = 0;
             Outlined("Off", 1).enabled = false;
             var skinned = Add<SkinnedMeshRenderer>("Skinned").gameObject.AddComponent<Outline.Outline>();
+            var mesh = two.GetComponent<MeshFilter>().sharedMesh;
             Step();
+            Assert.Same(mesh, two.GetComponent<MeshFilter>().sharedMesh);
             Assert.Equal(new[] { ("Two", 0), ("Two", 1), ("Skinned", 0) }, pass.lastCommandBuffer.draws.Select(d => (d.renderer.name, d.submeshIndex)));
             Assert.Equal(Color.red, pass.lastCommandBuffer.draws[0].materialColor);
             two.enabled = false;

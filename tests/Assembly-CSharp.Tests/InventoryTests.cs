@@ -90,6 +90,9 @@ namespace Tests
             Step();
             Assert.False(icons[0]);
             Assert.Equal(4, Panel.childCount);
+            Take("Fusible");
+            Assert.Equal(new[] { new Vector2(-15, -15), new Vector2(-175, -15), new Vector2(-15, -175), new Vector2(-175, -175), new Vector2(-15, -335) },
+                Enumerable.Range(0, 5).Select(i => Panel.GetChild(i).GetComponent<RectTransform>().anchoredPosition));
             Assert.False(Inventory.CheckItem(ids[0]));
             Assert.True(Inventory.CheckItem(ids[2]));
             Assert.True(Inventory.CheckItem("USB"));

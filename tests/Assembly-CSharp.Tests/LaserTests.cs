@@ -83,10 +83,11 @@ namespace Tests
         {
             var wall = GameScene.Prop("Wall", At(6f, 6f), new Vector3(0.2f, 2f, 2f));
             GameScene.Activate(wall);
-            BuildRoom(out var emitter);
+            var blocked = BuildRoom(out var emitter);
             Step(10);
             Assert.Equal(new[] { "LaserOn" }, Posted);
             Assert.False(Solved);
+            Assert.Equal(new Color(200, 0, 0, 255), blocked.GetComponent<Renderer>().material.GetColor("_EmissiveColor"));
             Assert.Equal(1.97f, Segments(emitter)[2].GetFloat("Distance"), 2);
 
             wall.transform.position = At(6f, 0);
@@ -99,16 +100,17 @@ namespace Tests
         public void BouncingBeamIsCappedAtFiveSegmentsAndTheSurplusIsDestroyed()
         {
             var emitter = Emitter(0, 20f);
-            var far = Mirror(-3f, 20f, 90f);
-            GameScene.Activate(emitter, Mirror(3f, 20f, 90f).gameObject, far.gameObject);
+            var near = Mirror(3f, 20f, 90f);
+            GameScene.Activate(emitter, near.gameObject, Mirror(-3f, 20f, 90f).gameObject);
             Step(2);
             var segments = Segments(emitter);
             Assert.Equal(5, segments.Length);
 
-            far.transform.position = At(-3f, 30f);
+            near.transform.rotation = Quaternion.Euler(0, 60f, 0);
             Step();
             Assert.Equal(segments.Take(2), Segments(emitter));
             Assert.Equal(15f, segments[1].GetFloat("Distance"));
+            Assert.Equal(0f, Vector3.Distance(new Vector3(-0.5f, 0, -0.866f), segments[1].transform.forward), 3);
             Assert.False(segments[2] || segments[3] || segments[4]);
         }
 

@@ -112,7 +112,10 @@ namespace Tests
             Assert.Equal(3.4f, held.transform.position.x, 2);
             Host.Scroll(2);
             Wait(1f);
-            Assert.InRange(held.transform.position.x, 3.45f, 3.5f);
+            Assert.Equal(3.5f - 0.1f * Mathf.Sqrt(3), held.transform.position.x, 3);
+            Host.MoveMouse(-1800, 0);
+            Wait(1f);
+            Assert.Equal(0f, Vector3.Distance(Frame.ObserveAnchor.position, held.transform.position), 3);
         }
     }
 }

@@ -349,6 +349,7 @@ namespace Puzzles.Computer
                     .SpawnButton(0.5f, "X", () =>
                     {
                         _enteredMorse = "";
+                        _enteredMorseTime = 0;
                         AkSoundEngine.PostEvent("EnigmeComputerX", screen.gameObject);
                         return false;
                     })

@@ -71,7 +71,7 @@ namespace Spaceship.Props
             // stay enabled.
             if (!observableData.allowPlayerMovement || observableData.disableCollisions) return;
             
-            var distance = Vector3.Distance(MainCamera.transform.position, playerData.CurrentObservable.transform.position);
+            var distance = Vector3.Distance(MainCamera.transform.position, observableData.observeTransform.position);
             // Held objects, the player and other observables are ignored so the ray only finds
             // scene geometry.
             var mask = ~(LayerMask.GetMask("Grabbable") | LayerMask.GetMask("Player") | LayerMask.GetMask("Observable"));
@@ -84,7 +84,7 @@ namespace Spaceship.Props
             }
             else
             {
-                _targetPosition = playerData.CurrentObservable.transform.position;
+                _targetPosition = observableData.observeTransform.position;
             }
             
             // Moves 10*deltaTime of the gap per frame; at 60 fps that is about a sixth of the
