@@ -170,11 +170,11 @@ public class EnigmeGenerateur : MonoBehaviour
     /// <summary>
     /// Cameras and controls are switched regardless of the argument; only usingWheel follows it.
     /// </summary>
-    public void UseWheel(bool _yeahman)
+    public void UseWheel(bool _usingWheel)
     {
         mainCam.enabled = false;
         wheelCam.enabled = true;
-        usingWheel = _yeahman;
+        usingWheel = _usingWheel;
         FindObjectOfType<PlayerController>().enabled = false;
         FindObjectOfType<Objects.VolantSalleMachine>().enabled = false;
         FindObjectOfType<CameraController>().enabled = false;

@@ -28,19 +28,19 @@ public class LaserComplete : MonoBehaviour
     /// </summary>
     public void CheckLaserReceiver()
     {
-        bool tmp = true;
+        bool allComplete = true;
         for (int i = 0; i < transform.childCount; i++)
         {
             if (transform.GetChild(i).GetComponentInChildren<LaserReceiver>())
             {
                 if (!transform.GetChild(i).GetComponentInChildren<LaserReceiver>().GetComplete())
                 {
-                    tmp = false;
+                    allComplete = false;
                 }
             }
         }
 
-        complete = tmp;
+        complete = allComplete;
 
         // soundOn latches so the sound and CompletePuzzle fire only once.
         if (complete && soundOn == false)

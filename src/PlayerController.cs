@@ -80,7 +80,7 @@ public class PlayerController : MonoBehaviour
 
     void UpdateInGame()
     {
-        Vector3 dirVenelec = Vector3.zero;
+        Vector3 velocity = Vector3.zero;
 
         // Movement is allowed only when not mid take/release and nothing is held or observed,
         // unless the observable allows movement. A grabbable in hand always allows walking.
@@ -92,9 +92,9 @@ public class PlayerController : MonoBehaviour
 
             // Normalising keeps diagonal speed equal to straight speed: 3 × WalkSpeed units per
             // second.
-            dirVenelec = (transform.forward * inputVertical + transform.right * inputHorizontal).normalized;
-            dirVenelec *= (_speed * playerData.WalkSpeed);
-            _agent.Move(dirVenelec * Time.deltaTime);
+            velocity = (transform.forward * inputVertical + transform.right * inputHorizontal).normalized;
+            velocity *= (_speed * playerData.WalkSpeed);
+            _agent.Move(velocity * Time.deltaTime);
         }
 
 
@@ -107,7 +107,7 @@ public class PlayerController : MonoBehaviour
             }
         }
 
-        if (dirVenelec != Vector3.zero)
+        if (velocity != Vector3.zero)
         {
             // With WalkSpeed 2, the 0.6 interval passes in 0.3 s.
             _targetTime -= Time.deltaTime * playerData.WalkSpeed;

@@ -101,9 +101,9 @@ namespace Objects {
 			// first frame.
 			while (timer < 1)
 			{
-				float colourEvalue = curve.Evaluate(timer);
+				float curveValue = curve.Evaluate(timer);
 
-				transform.localPosition = Vector3.Lerp(tempPos, posTarget, colourEvalue);
+				transform.localPosition = Vector3.Lerp(tempPos, posTarget, curveValue);
 				timer += (Time.deltaTime)/duration;
 
 				yield return null;
@@ -130,9 +130,9 @@ namespace Objects {
 			{
 				// Mirrors the curve so closing follows the opening path in reverse, e.g. timer
 				// 0.25 uses 1 - curve(0.75).
-				float colourEvalue = (1 - curve.Evaluate(1 - timer));
+				float curveValue = (1 - curve.Evaluate(1 - timer));
 
-				transform.localPosition = Vector3.Lerp(tempPos, posOrigin, colourEvalue);
+				transform.localPosition = Vector3.Lerp(tempPos, posOrigin, curveValue);
 				timer += (Time.deltaTime)/duration;
 
 				yield return null;

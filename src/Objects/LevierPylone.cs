@@ -36,11 +36,11 @@ namespace Objects
                 quaternion.eulerAngles = vecLevier;
                 pivotLevier.transform.rotation = quaternion;
                 
-                Quaternion quaternion1 = pivotPylone.transform.rotation;
-                Vector3 vecPylone = quaternion1.eulerAngles;
+                Quaternion quaternionPylone = pivotPylone.transform.rotation;
+                Vector3 vecPylone = quaternionPylone.eulerAngles;
                 vecPylone.z += 10;
-                quaternion1.eulerAngles = vecPylone;
-                pivotPylone.transform.rotation = quaternion1;
+                quaternionPylone.eulerAngles = vecPylone;
+                pivotPylone.transform.rotation = quaternionPylone;
             }
             else if(currentPos == PosLevier.Pushed)
             {
@@ -50,11 +50,11 @@ namespace Objects
                 quaternion.eulerAngles = vecLevier;
                 pivotLevier.transform.rotation = quaternion;
                 
-                Quaternion quaternion1 = pivotPylone.transform.rotation;
-                Vector3 vecPylone = quaternion1.eulerAngles;
+                Quaternion quaternionPylone = pivotPylone.transform.rotation;
+                Vector3 vecPylone = quaternionPylone.eulerAngles;
                 vecPylone.z -= 10;
-                quaternion1.eulerAngles = vecPylone;
-                pivotPylone.transform.rotation = quaternion1;
+                quaternionPylone.eulerAngles = vecPylone;
+                pivotPylone.transform.rotation = quaternionPylone;
             }
 
             isMoving = false;

@@ -31,24 +31,24 @@ namespace PuzzleE
         {
             // Fisher-Yates shuffle, so each slot gets a different sign; there must be at least as
             // many signs as pieces.
-            var array = Enum.GetValues(typeof (Signs)).Cast<Signs>().ToArray();
-            for (var t = 0; t < array.Length; t++)
+            var signs = Enum.GetValues(typeof (Signs)).Cast<Signs>().ToArray();
+            for (var t = 0; t < signs.Length; t++)
             {
-                var temp = array[t];
-                var randomIndex = Random.Range(t, array.Length);
-                array[t] = array[randomIndex];
-                array[randomIndex] = temp;
+                var temp = signs[t];
+                var randomIndex = Random.Range(t, signs.Length);
+                signs[t] = signs[randomIndex];
+                signs[randomIndex] = temp;
             }
-            var array2 = Enum.GetValues(typeof (Forms)).Cast<Forms>().ToArray();
+            var forms = Enum.GetValues(typeof (Forms)).Cast<Forms>().ToArray();
             // One slot per piece; indices, slotsCistern, prefabsSlots and prefabsPieces must be at
             // least that long.
             slotsMachine = new SlotMachine[pieces.Length];
             var parentSlots = transform.GetChild(0);
             for (var i = 0; i < slotsMachine.Length; i++)
             {
-                var sign = array[i];
-                var index = Random.Range(0, array2.Length);
-                var form = array2[index];
+                var sign = signs[i];
+                var index = Random.Range(0, forms.Length);
+                var form = forms[index];
                 var newSlot = Instantiate(prefabsSlots[index], parentSlots);
                 newSlot.gameObject.name = "Slot";
                 slotsMachine[i] = newSlot.GetComponent<SlotMachine>();

@@ -74,13 +74,13 @@ namespace Temporary
             // Holds a single object; range scanning stops while something is grabbed.
             if (GrabbedObject) return;
 
-            var array = useAllMagnetizables ? FindObjectsOfType<Magnetizable>() : magnetized.ToArray();
+            var magnetizables = useAllMagnetizables ? FindObjectsOfType<Magnetizable>() : magnetized.ToArray();
 
             // An empty tag disables the tag filter.
             if (magnetizedSearchTag.Length > 0)
-                array = array.Where(gameObj => gameObj.tag == magnetizedSearchTag).ToArray();
+                magnetizables = magnetizables.Where(magnetizable => magnetizable.tag == magnetizedSearchTag).ToArray();
 
-            foreach (var magnetizable in array)
+            foreach (var magnetizable in magnetizables)
             {
                 // Only the first object scanned in range is grabbed; the magnet holds a single one.
                 if (!GrabbedObject && Vector3.Distance(magnetizable.transform.position, transform.position) < minDistance)
