@@ -98,18 +98,18 @@ public class DescriptionItem : MonoBehaviour
                 // full scale types letters, so the text appears after the pop-in finishes.
                 if (distance < this.gameData.maximumObjectsDistance + 2.0f)
                 {
-                    size = Mathf.Min(this.transform.localScale.x + Time.deltaTime * 5.0f, 1.0f);
+                    size = Mathf.Min(this.transform.localScale.x + Time.deltaTime * UIParameter.scaleDescriptionSpeed, 1.0f);
 
                     // The letter count advances 50 per second and is capped at the name length, so
                     // Substring stays in range; for example a 10-letter name fills in 0.2 seconds.
                     if (System.Math.Abs(size - 1.0f) < Mathf.Epsilon && distance < this.gameData.maximumObjectsDistance + 1.0f)
-                        this.sizeName = Mathf.Min(this.sizeName + Time.deltaTime * 50.0f, this.targetName.Length);
+                        this.sizeName = Mathf.Min(this.sizeName + Time.deltaTime * UIParameter.sizeNameSpeed, this.targetName.Length);
                     else
-                        this.sizeName = Mathf.Max(this.sizeName - Time.deltaTime * 50.0f, 0.0f);
+                        this.sizeName = Mathf.Max(this.sizeName - Time.deltaTime * UIParameter.sizeNameSpeed, 0.0f);
                     this.transform.GetChild(1).GetComponent<Text>().text = this.targetName.Substring(0, (int)this.sizeName);
                 }
                 else
-                    size = Mathf.Max(this.transform.localScale.x - Time.deltaTime * 5.0f, 0.0f);
+                    size = Mathf.Max(this.transform.localScale.x - Time.deltaTime * UIParameter.scaleDescriptionSpeed, 0.0f);
                 // Scale changes 5 per second, taking 0.2 seconds from 0 to 1.
                 this.transform.localScale = new Vector3(size, size, size);
                 // The label is placed directly at the screen point, which is valid for a
@@ -118,10 +118,10 @@ public class DescriptionItem : MonoBehaviour
             }
             else
             {
-                float size = Mathf.Max(this.transform.localScale.x - Time.deltaTime * 5.0f, 0.0f);
+                float size = Mathf.Max(this.transform.localScale.x - Time.deltaTime * UIParameter.scaleDescriptionSpeed, 0.0f);
                 this.transform.localScale = new Vector3(size, size, size);
                 this.transform.position = targetScreenPosition;
-                this.sizeName = Mathf.Max(this.sizeName - Time.deltaTime * 50.0f, 0.0f);
+                this.sizeName = Mathf.Max(this.sizeName - Time.deltaTime * UIParameter.sizeNameSpeed, 0.0f);
                 this.transform.GetChild(1).GetComponent<Text>().text = this.targetName.Substring(0, (int)this.sizeName);
             }
         }

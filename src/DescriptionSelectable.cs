@@ -45,8 +45,8 @@ public class DescriptionSelectable : MonoBehaviour
         canvasObj.transform.SetAsFirstSibling();
         Canvas canvas = canvasObj.AddComponent<Canvas>();
         canvas.renderMode = RenderMode.ScreenSpaceOverlay;
-        // ~0 turns on every additional shader channel.
-        canvas.additionalShaderChannels = ~(AdditionalCanvasShaderChannels)0;
+        // ~None turns on every additional shader channel.
+        canvas.additionalShaderChannels = ~AdditionalCanvasShaderChannels.None;
         canvasObj.AddComponent<CanvasScaler>();
         canvasObj.AddComponent<GraphicRaycaster>();
 
@@ -147,17 +147,17 @@ public class DescriptionSelectable : MonoBehaviour
             // scaled and within + 1, so it appears after the label has popped in.
             if (distanceFromCamera < gameData.maximumObjectsDistance + 2 )
             {
-                scaleDescription = Mathf.Min(transform.localScale.x + Time.deltaTime * 5 , 1);	
+                scaleDescription = Mathf.Min(transform.localScale.x + Time.deltaTime * UIParameter.scaleDescriptionSpeed , 1);	
                 // Exact compare works because Mathf.Min clamps the scale to exactly 1.
                 if (Math.Abs(scaleDescription - 1f) < Mathf.Epsilon && distanceFromCamera < gameData.maximumObjectsDistance + 1 )
                 {
                     // Typing rate of 50 characters per second, capped at the name length so
                     // Substring stays in range.
-                    sizeName = Mathf.Min(sizeName +  Time.deltaTime * 50 , targetName.Length);
+                    sizeName = Mathf.Min(sizeName +  Time.deltaTime * UIParameter.sizeNameSpeed , targetName.Length);
                 }
                 else
                 {
-                    sizeName = Mathf.Max(sizeName - Time.deltaTime * 50  ,0);
+                    sizeName = Mathf.Max(sizeName - Time.deltaTime * UIParameter.sizeNameSpeed  ,0);
                 }
                 // sizeName never drops below 0, so the Substring length stays between 0 and the
                 // name length.
@@ -165,7 +165,7 @@ public class DescriptionSelectable : MonoBehaviour
             }
             else
             {
-                scaleDescription = Mathf.Max(transform.localScale.x - Time.deltaTime * 5 , 0);
+                scaleDescription = Mathf.Max(transform.localScale.x - Time.deltaTime * UIParameter.scaleDescriptionSpeed , 0);
             }
             transform.localScale = new Vector3(scaleDescription, scaleDescription, scaleDescription);
             transform.position = namePosition;
@@ -195,7 +195,7 @@ public class DescriptionSelectable : MonoBehaviour
                     {
                         Color colorAction = textsFunctions[i].color;
 	            
-                        colorAction.a = Mathf.Min(colorAction.a + Time.deltaTime*3 , 1);
+                        colorAction.a = Mathf.Min(colorAction.a + Time.deltaTime*UIParameter.colorTextFunctionSpeed , 1);
                         textsFunctions[i].color = colorAction;
 
                         float height = textsFunctions[i].fontSize + 20;
@@ -207,7 +207,7 @@ public class DescriptionSelectable : MonoBehaviour
                         // size, so it is taken as relative to the screen centre.
                         if (Math.Abs(colorAction.a - 1) <= Mathf.Epsilon && gameData.PosCursor.x + (Screen.width / 2) >= textsFunctions[i].transform.position.x - textsFunctions[i].rectTransform.sizeDelta.x / 2 && gameData.PosCursor.x + (Screen.width / 2) <= textsFunctions[i].transform.position.x + textsFunctions[i].rectTransform.sizeDelta.x / 2 && gameData.PosCursor.y + (Screen.height / 2) >= textsFunctions[i].transform.position.y - textsFunctions[i].rectTransform.sizeDelta.y && gameData.PosCursor.y + (Screen.height / 2) <= textsFunctions[i].transform.position.y + textsFunctions[i].rectTransform.sizeDelta.y)
                         {
-                            float colorhover = Mathf.Min(colorAction.r + Time.deltaTime *3/2 , 1);
+                            float colorhover = Mathf.Min(colorAction.r + Time.deltaTime*UIParameter.colorTextFunctionSpeed/2 , 1);
                             textsFunctions[i].color = new Color(colorhover, colorhover, colorhover, colorAction.a);
 
                             if (Input.GetMouseButtonDown(0))
@@ -219,8 +219,8 @@ public class DescriptionSelectable : MonoBehaviour
                         {
                             // Unhovered labels settle at grey 0.4 and alpha 0.6, which is below 1,
                             // so they must be hovered again after the fade-in to be clicked.
-                            float colorhover = Mathf.Max(colorAction.r - Time.deltaTime*3/2 , 0.4f);
-                            float alphaFade = Mathf.Max(colorAction.a - Time.deltaTime*3/2 ,0.6f);
+                            float colorhover = Mathf.Max(colorAction.r - Time.deltaTime*UIParameter.colorTextFunctionSpeed/2 , 0.4f);
+                            float alphaFade = Mathf.Max(colorAction.a - Time.deltaTime*UIParameter.colorTextFunctionSpeed/2 ,0.6f);
                             textsFunctions[i].color = new Color(colorhover, colorhover, colorhover, alphaFade);
                         }
                 
@@ -237,7 +237,7 @@ public class DescriptionSelectable : MonoBehaviour
                         textsFunctions[i].transform.position = targetPosition - new Vector3(0 , -(nbFunctionsAvailables*height/2) + tempCountAction*height + height /2, 0);
 	                    
                         Color colorAction = textsFunctions[i].color;
-                        colorAction.a = Mathf.Max(colorAction.a - Time.deltaTime*3 , 0);
+                        colorAction.a = Mathf.Max(colorAction.a - Time.deltaTime*UIParameter.colorTextFunctionSpeed , 0);
                         textsFunctions[i].color = colorAction;
 
                         if (colorAction.a != 0)
@@ -263,7 +263,7 @@ public class DescriptionSelectable : MonoBehaviour
                 for (var i = 0; i < selectable.ListFunctions.Count; i++)
                 {
                     Color colorAction = textsFunctions[i].color;
-                    colorAction.a = Mathf.Max(colorAction.a - Time.deltaTime*3 , 0);
+                    colorAction.a = Mathf.Max(colorAction.a - Time.deltaTime*UIParameter.colorTextFunctionSpeed , 0);
                     textsFunctions[i].color = colorAction;
 	            
                     float height = textsFunctions[i].fontSize + 20;
@@ -286,11 +286,11 @@ public class DescriptionSelectable : MonoBehaviour
         }
         else
         {
-            float scaleDescription = Mathf.Max(transform.localScale.x - Time.deltaTime * 5 , 0);
+            float scaleDescription = Mathf.Max(transform.localScale.x - Time.deltaTime * UIParameter.scaleDescriptionSpeed , 0);
             transform.localScale = new Vector3(scaleDescription, scaleDescription, scaleDescription);
             transform.position = namePosition;
             
-            sizeName = Mathf.Max(sizeName - Time.deltaTime * 50  ,0);
+            sizeName = Mathf.Max(sizeName - Time.deltaTime * UIParameter.sizeNameSpeed  ,0);
             transform.GetChild(1).GetComponent<Text>().text = targetName.Substring(0,(int)sizeName);
 
         }

@@ -38,7 +38,7 @@ namespace Objects
 			base.Update();
 			// Types or erases the text at 10 characters per second, kept between 0 and the message
 			// length.
-			sizeText = !usePc ? Mathf.Max(sizeText - (Time.deltaTime * 10), 0) : Mathf.Min(sizeText + Time.deltaTime * 10, targetName.Length);
+			sizeText = !usePc ? Mathf.Max(sizeText - (Time.deltaTime * UIParameter.speedTextPc), 0) : Mathf.Min(sizeText + Time.deltaTime * UIParameter.speedTextPc, targetName.Length);
 			
 			// The clamp keeps Substring within the string; the empty initial message gives an
 			// empty screen.

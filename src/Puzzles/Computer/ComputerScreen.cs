@@ -118,8 +118,8 @@ namespace Puzzles.Computer
                     color = Color.Lerp(color, endColor, _transitionState - 1);
                 }
 
-                // Width 40 - 2 keeps column 0 and column 39 free so the side borders stay visible.
-                _screenText.FillRectangle(new RectInt(1, i, 40 - 2, 1), '▒', color);
+                // Width - 2 keeps column 0 and column 39 free so the side borders stay visible.
+                _screenText.FillRectangle(new RectInt(1, i, Width - 2, 1), '▒', color);
             }
 
             // At 1.5 per second the transition lasts about 1.5 seconds (0 to 2.2).
