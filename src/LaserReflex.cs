@@ -58,6 +58,6 @@ public class LaserReflex : MonoBehaviour
     {
         // A new Rigidbody with default settings. Values set on the removed one are not carried
         // over.
-        rigidbody = gameObject.AddComponent(typeof(Rigidbody)) as Rigidbody;
+        rigidbody = gameObject.AddComponent<Rigidbody>();
     }
 }

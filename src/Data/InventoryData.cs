@@ -83,7 +83,7 @@ namespace Data
                 if (listItems[i].type == _type)
                 {
                     listItems.RemoveAt(i);
-                    Destroy(canvasInventory.transform.GetChild(i).gameObject); ;
+                    Destroy(canvasInventory.transform.GetChild(i).gameObject);
                     // The icons after it, one child further on until the end of the frame, move up a
                     // slot so the next AddItem lands on a free one.
                     for (int j = i; j < listItems.Count; j++)
