@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 20: the end cinematic and the credits.</summary>
+    /// <summary>The end cinematic and the credits.</summary>
     public class CreditsTests : SceneTest
     {
         private readonly Animator _animator;

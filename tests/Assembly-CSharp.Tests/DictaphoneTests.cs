@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 16: dictaphones and their subtitles.</summary>
+    /// <summary>Dictaphones and their subtitles.</summary>
     public class DictaphoneTests : SceneTest
     {
         private readonly GameScene.Room _room;

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 7: doors and access.</summary>
+    /// <summary>Doors and access.</summary>
     public class DoorTests : SceneTest
     {
         private Door _door;

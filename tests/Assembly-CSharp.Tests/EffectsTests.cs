@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 21: lights, keys, fades, outlines, screen effects and small animation hooks.</summary>
+    /// <summary>Lights, keys, fades, outlines, screen effects and small animation hooks.</summary>
     public class EffectsTests : SceneTest
     {
         private static T Add<T>(string name, Transform parent = null) where T : Component

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 15: the electric box's fuse socket and small lever.</summary>
+    /// <summary>The electric box's fuse socket and small lever.</summary>
     public class ElectricBoxTests : SceneTest
     {
         private readonly Emplacement _socket;

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 9: the second wires and the fire.</summary>
+    /// <summary>The second wires and the fire.</summary>
     public class FireTests : SceneTest
     {
         private WireBox1 _box;

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 10: the generator.</summary>
+    /// <summary>The generator.</summary>
     public class GeneratorTests : SceneTest
     {
         private readonly LevierPylone[] _levers = new LevierPylone[3];

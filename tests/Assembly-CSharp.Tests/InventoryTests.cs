@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 5: taking items and the inventory.</summary>
+    /// <summary>Taking items and the inventory.</summary>
     public class InventoryTests : SceneTest
     {
         private static InventoryData Inventory => Toolbox.Instance.Get<InventoryData>();

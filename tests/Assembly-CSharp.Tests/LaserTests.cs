@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 12: the laser.</summary>
+    /// <summary>The laser.</summary>
     public class LaserTests : SceneTest
     {
         private readonly GameObject _beam, _receivers;

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 1: the main menu.</summary>
+    /// <summary>The main menu.</summary>
     public class MainMenuTests : SceneTest
     {
         private readonly MainMenuBehavior _menu;

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 17: the nut and the wrench.</summary>
+    /// <summary>The nut and the wrench.</summary>
     public class NutTests : SceneTest
     {
         private readonly Nut _nut;

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 4: observing a prop.</summary>
+    /// <summary>Observing a prop.</summary>
     public class ObservingTests : SceneTest
     {
         private readonly Text _itemLabel;

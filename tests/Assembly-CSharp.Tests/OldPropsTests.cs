@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 6: old-style props, their typed labels and clickable actions, and the old observables.</summary>
+    /// <summary>Old-style props, their typed labels and clickable actions, and the old observables.</summary>
     public class OldPropsTests : SceneTest
     {
         private static T Prop<T>(string name, Vector3 position, Transform parent = null) where T : Component

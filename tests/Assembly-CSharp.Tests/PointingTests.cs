@@ -6,7 +6,7 @@ using Selectable = Spaceship.Props.Selectable;
 
 namespace Tests
 {
-    /// <summary>Job 3: pointing at props.</summary>
+    /// <summary>Pointing at props.</summary>
     public class PointingTests : SceneTest
     {
         private static Selectable Current => Toolbox.Instance.Get<PlayerData>().CurrentSelectable;

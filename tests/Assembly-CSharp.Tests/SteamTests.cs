@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 14: the steam puzzle and its buttons.</summary>
+    /// <summary>The steam puzzle and its buttons.</summary>
     public class SteamTests : SceneTest
     {
         private readonly ButtonSteam _button;

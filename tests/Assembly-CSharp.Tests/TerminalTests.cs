@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 13: the computer terminal that encodes the access card, and the door needing it.</summary>
+    /// <summary>The computer terminal that encodes the access card, and the door needing it.</summary>
     public class TerminalTests : SceneTest
     {
         private const float Left = -18.435f, Mid = 0, Right = 18.435f, Reader = -45, DoorButton = 45;

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 19: the tutorial's prompts and the blinking outlines.</summary>
+    /// <summary>The tutorial's prompts and the blinking outlines.</summary>
     public class TutorialTests : SceneTest
     {
         private readonly Text _text;

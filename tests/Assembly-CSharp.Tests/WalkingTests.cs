@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 2: walking and looking.</summary>
+    /// <summary>Walking and looking.</summary>
     public class WalkingTests : SceneTest
     {
         private Vector3 Pos => Frame.Player.transform.position;

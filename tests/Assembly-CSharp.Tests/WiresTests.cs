@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 8: the wires.</summary>
+    /// <summary>The wires.</summary>
     public class WiresTests : SceneTest
     {
         private readonly WireBox _box;

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 11: the zodiac machine, its pieces, button and clues around the player.</summary>
+    /// <summary>The zodiac machine, its pieces, button and clues around the player.</summary>
     public class ZodiacTests : SceneTest
     {
         private readonly Machine _m;

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 18: zone events, the camera shake, leaving rooms and the tilting board.</summary>
+    /// <summary>Zone events, the camera shake, leaving rooms and the tilting board.</summary>
     public class ZoneEventTests : SceneTest
     {
         private readonly GameObject _props;
